@@ -91,6 +91,7 @@ public class AchievementManager : LocalSingletonBehaviour<AchievementManager>
             }
             yield return null;
         }
+        achievmentShowing = false;
     }
 
     private static string GetIdAchievementName(string name)
@@ -166,6 +167,12 @@ public class AchievementManager : LocalSingletonBehaviour<AchievementManager>
 
         // The platform is told right away, not when the pop-up actually appears.
         GlobalSingletonBehaviour<GamePlatformManager>.Instance.UnlockAchievement(ach.ShortNameAchivement);
+
+        if (!achievmentShowing)
+        {
+            achievmentShowing = true;
+            StartCoroutine(StartShowAchievements());
+        }
     }
 
     public void CreateAchievment(string shortName, List<AchievmentTarget> target, List<int> progress, bool single)

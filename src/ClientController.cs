@@ -518,12 +518,12 @@ public abstract class ClientController : RootObject
     }
 
     /// <summary>
-    /// Removing items while indexing forward advances past the next element, so with 2 orders only
-    /// the first is handled per call. Paying starts only when the list becomes empty.
+    /// Completes every order in one call, going backwards so removing one skips none. Paying starts
+    /// once, when the list becomes empty.
     /// </summary>
     public void b_CompleteOrders()
     {
-        for (int i = 0; i < CurrentClient.Orders.Count; i++)
+        for (int i = CurrentClient.Orders.Count - 1; i >= 0; i--)
         {
             completeOrders.Add(CurrentClient.Orders[i]);
             UpdateMood(CurrentClient.MoodFromWaiter, false);

@@ -20,6 +20,7 @@ public class JohnController : CookingObject, INotificationCallback
 	protected override void Awake()
 	{
 		NotificationCenter.DefaultCenter().AddObserver(this, "OnCleanAllPointers");
+		NotificationCenter.DefaultCenter().AddObserver(this, "OnBarStartCooking");
 		_fruits = new List<int>
 		{
 			1,
@@ -35,7 +36,7 @@ public class JohnController : CookingObject, INotificationCallback
 	}
 
 	/// <summary>
-	/// This handler is never subscribed in the code shown, so the count only grows here.
+	/// A dessert stops counting as pending once the bar starts cooking it.
 	/// </summary>
 	private void OnBarStartCooking(Notification notification)
 	{

@@ -270,11 +270,14 @@ public class SirenUpgradesManager : LocalSingletonBehaviour<SirenUpgradesManager
 
         }
 
-        // SirenEnd is not set and the tutorial is not launched here, unlike the normal end of
-        // DoInit.
+        // Ends as the normal end of DoInit does: unlocks, launches the tutorial and sets SirenEnd.
         LocalSingletonBehaviour<LevelLoopManager>.I.TimerIsUnlock = true;
         LocalSingletonBehaviour<LevelLoopManager>.I.OrderIsOpen = true;
 
         NotificationCenter.DefaultCenter().PostNotification(this, "SetActiveAllObjects", true);
+
+        LocalSingletonBehaviour<TutorialManager>.I.TutorialButton.SetActive(false);
+        LocalSingletonBehaviour<TutorialManager>.I.LaunchTutorialImplementation();
+        SirenEnd = true;
     }
 }

@@ -1,0 +1,228 @@
+// Stands in for the engine's GameObject: a named node holding components, active or not.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+
+        internal bool active = true;
+
+        /// <summary>Set on a root kept by DontDestroyOnLoad.</summary>
+        internal bool keep;
+
+        /// <summary>Set on a root registered as a prefab: outside the scene.</summary>
+        internal bool prefab;
+
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name) : this(name, Type.EmptyTypes)
+        {
+        }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            Engine.objects.Add(this);
+            Attach(Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform());
+            foreach (Type type in components)
+            {
+                if (type != typeof(RectTransform) && type != typeof(Transform))
+                {
+                    AddComponent(type);
+                }
+            }
+        }
+
+        public Transform transform
+        {
+            get { return (Transform)components[0]; }
+        }
+
+        public bool activeSelf
+        {
+            get { return active; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (destroyed || !active)
+                {
+                    return false;
+                }
+                Transform parent = transform.parentTransform;
+                return ReferenceEquals(parent, null) ? !prefab : parent.gameObject.activeInHierarchy;
+            }
+        }
+
+        public bool CompareTag(string value)
+        {
+            return tag == value;
+        }
+
+        public void SetActive(bool value)
+        {
+            if (active == value)
+            {
+                return;
+            }
+            bool was = activeInHierarchy;
+            active = value;
+            if (activeInHierarchy != was)
+            {
+                Engine.ActiveChanged(this, !was);
+            }
+        }
+
+        internal Component Attach(Component component)
+        {
+            component.owner = this;
+            components.Add(component);
+            return component;
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        /// <summary>
+        /// Adds the components named by RequireComponent first; a behaviour gets Awake at once
+        /// when the object is active (after the build while a scene is built).
+        /// </summary>
+        public Component AddComponent(Type componentType)
+        {
+            foreach (RequireComponent required in componentType.GetCustomAttributes<RequireComponent>(true))
+            {
+                if (GetComponent(required.m_Type0) == null)
+                {
+                    AddComponent(required.m_Type0);
+                }
+            }
+            Component component = Attach((Component)Activator.CreateInstance(componentType, true));
+            if (component is MonoBehaviour behaviour)
+            {
+                Engine.behaviours.Add(behaviour);
+                if (Engine.deferAwake == 0 && activeInHierarchy)
+                {
+                    Engine.Awake(behaviour);
+                }
+            }
+            return component;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component component in components)
+            {
+                if (component is T found)
+                {
+                    return found;
+                }
+            }
+            return default(T);
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return components.Find(type.IsInstanceOfType);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            foreach (Component component in components)
+            {
+                if (component is T item)
+                {
+                    found.Add(item);
+                }
+            }
+            return found.ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] found = GetComponentsInChildren<T>(includeInactive);
+            return found.Length > 0 ? found[0] : default(T);
+        }
+
+        /// <summary>
+        /// Depth first, this object included; objects switched off are skipped unless includeInactive.
+        /// </summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> found = new List<T>();
+            Collect(this, includeInactive, found);
+            return found.ToArray();
+        }
+
+        private static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
+        {
+            if (!includeInactive && !go.active)
+            {
+                return;
+            }
+            found.AddRange(go.GetComponents<T>());
+            foreach (Transform child in go.transform.children)
+            {
+                Collect(child.gameObject, includeInactive, found);
+            }
+        }
+
+        /// <summary>
+        /// Calls the method of that name on every behaviour of this object.
+        /// </summary>
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            foreach (Component component in components.ToArray())
+            {
+                if (!(component is MonoBehaviour behaviour))
+                {
+                    continue;
+                }
+                MethodInfo method = Engine.FindMethod(behaviour.GetType(), methodName, true);
+                if (method != null)
+                {
+                    received = true;
+                    Engine.Invoke(behaviour, method, method.GetParameters().Length == 0 ? null : new[] { value });
+                }
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+            }
+        }
+
+        /// <summary>
+        /// The first active object of that name.
+        /// </summary>
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (go.name == name && go.activeInHierarchy)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+    }
+}
