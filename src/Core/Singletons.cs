@@ -52,53 +52,16 @@ public abstract class LocalSingletonBehaviour<T> : MonoBehaviour where T : Local
 /// <summary>
 /// Singleton kept across scene loads: the first copy survives, a later copy destroys itself.
 /// </summary>
-public abstract class GlobalSingletonBehaviour<T> : MonoBehaviour where T : GlobalSingletonBehaviour<T>
+public abstract class GlobalSingletonBehaviour<T> : LocalSingletonBehaviour<T> where T : GlobalSingletonBehaviour<T>
 {
-    private static T instance;
-
-    public static T I
+    protected override void Awake()
     {
-        get
-        {
-            if (instance == null)
-            {
-                instance = FindObjectOfType<T>();
-            }
-            return instance;
-        }
-    }
-
-    public static T Instance
-    {
-        get { return I; }
-    }
-
-    protected virtual void Awake()
-    {
-        if (instance != null && instance != this)
+        if (I != this)
         {
             Destroy(gameObject);
             return;
         }
-        instance = (T)this;
         DontDestroyOnLoad(gameObject);
-        DoAwake();
-    }
-
-    protected virtual void OnDestroy()
-    {
-        if (instance == this)
-        {
-            DoDestroy();
-            instance = null;
-        }
-    }
-
-    public virtual void DoAwake()
-    {
-    }
-
-    public virtual void DoDestroy()
-    {
+        base.Awake();
     }
 }
