@@ -116,11 +116,11 @@ public abstract class InteractiveObject : RootObject, IPointerDownHandler, IEven
 		}
         else
         {
-            transform.transform.position = pointers[pointers.Count - 1].position + pointerHorizontalOffset;
             foreach (Transform pointer in pointers)
             {
                 pointer.position -= pointerHorizontalOffset / 2f;
             }
+            transform.transform.position = pointers[pointers.Count - 1].position + pointerHorizontalOffset;
             var pointerSpriteRenderer = transform.GetComponent<SpriteRenderer>();
             pointerSpriteRenderer.sortingOrder++;
         }
