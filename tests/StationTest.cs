@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Base of the station tests: a level played with the upgrade hints and tutorials turned off, and
+/// the notifications the stations post, with the time they came.
+/// </summary>
+public abstract class StationTest : SceneTest
+{
+    protected readonly List<KeyValuePair<string, float>> Posts = new List<KeyValuePair<string, float>>();
+
+    private class Recorder : MonoBehaviour
+    {
+        public StationTest Test;
+
+        private void OnBarStartCooking() { Test.Posts.Add(new KeyValuePair<string, float>("OnBarStartCooking", Time.time)); }
+
+        private void OnBarOrderComplete() { Test.Posts.Add(new KeyValuePair<string, float>("OnBarOrderComplete", Time.time)); }
+
+        private void FreezerEndWork() { Test.Posts.Add(new KeyValuePair<string, float>("FreezerEndWork", Time.time)); }
+    }
+
+    /// <summary>
+    /// Starts the level with the saved upgrades (JSON members, e.g. "\"Freezer2\": 1") merged
+    /// into the level's.
+    /// </summary>
+    protected void Play(int level, string upgrades = "")
+    {
+        Save("{ \"TutorialTurn\": true, \"Levels\": [ { \"Number\": " + level + ", \"Scores\": 0, \"Upgrades\": { " + upgrades + " } } ] }");
+        StartLevel(level);
+        Wait(0.2f);
+        Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
+        recorder.Test = this;
+        foreach (string name in new[] { "OnBarStartCooking", "OnBarOrderComplete", "FreezerEndWork" })
+        {
+            NotificationCenter.DefaultCenter().AddObserver(recorder, name);
+        }
+    }
+
+    protected List<float> Times(string name)
+    {
+        return Posts.FindAll(post => post.Key == name).ConvertAll(post => post.Value);
+    }
+
+    protected static void WaitFor(Func<bool> condition, float seconds = 10f)
+    {
+        for (float end = Time.time + seconds; !condition(); Engine.Frame())
+        {
+            Assert.True(Time.time < end, "timed out");
+        }
+    }
+
+    protected static T Get<T>(string name) where T : Component
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+
+    /// <summary>
+    /// The inventory's slots as the player sees them: how many show the sprite.
+    /// </summary>
+    protected static int InInventory(string sprite)
+    {
+        return Regex.Matches(Look("Inventory"), "image " + sprite).Count;
+    }
+
+    protected static string Sprite(string name)
+    {
+        SpriteRenderer renderer = Engine.Find(name).GetComponentInChildren<SpriteRenderer>(true);
+        return renderer.sprite == null ? null : renderer.sprite.name;
+    }
+
+    protected static void Post(string name, object data)
+    {
+        NotificationCenter.DefaultCenter().PostNotification(null, name, data);
+    }
+}
