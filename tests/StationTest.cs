@@ -29,6 +29,8 @@ public abstract class StationTest : SceneTest
     /// </summary>
     protected void Play(int level, string upgrades = "")
     {
+        // Leaving a level saves the progress held in memory, so the file is written after that.
+        Engine.StartScene(0);
         Save("{ \"TutorialTurn\": true, \"Levels\": [ { \"Number\": " + level + ", \"Scores\": 0, \"Upgrades\": { " + upgrades + " } } ] }");
         StartLevel(level);
         Wait(0.2f);
