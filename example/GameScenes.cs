@@ -123,14 +123,16 @@ public static partial class SceneCatalog
         Set(client, "moodMeter", meter.GetComponent<MoodMeter>());
         GameObject bubbleObject = Obj("Bubble", seat.transform, 0f, 160f, 0f);
         BubbleController bubble = bubbleObject.AddComponent<BubbleController>();
-        Set(bubble, "bubble", Hidden<SpriteRenderer>("BubbleSprite", bubbleObject));
+        // The orders and the cash sign are drawn on the bubble, so hiding it hides them.
+        SpriteRenderer bubbleSprite = Hidden<SpriteRenderer>("BubbleSprite", bubbleObject);
+        Set(bubble, "bubble", bubbleSprite);
         List<SpriteRenderer> orders = new List<SpriteRenderer>();
         for (int i = 1; i <= 4; i++)
         {
-            orders.Add(Hidden<SpriteRenderer>("Order" + i, bubbleObject));
+            orders.Add(Hidden<SpriteRenderer>("Order" + i, bubbleSprite.gameObject));
         }
         Set(bubble, "slots", orders);
-        Set(bubble, "cash", Hidden<SpriteRenderer>("Cash", bubbleObject));
+        Set(bubble, "cash", Hidden<SpriteRenderer>("Cash", bubbleSprite.gameObject));
         Set(bubble, "highlight", Hidden<Transform>("Highlight", bubbleObject).gameObject);
         Set(client, "bubble", bubble);
         client.PointDrop = Obj("PointDrop", seat.transform, 0f, 0f, -40f);
