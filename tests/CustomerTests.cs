@@ -154,8 +154,10 @@ public class CustomerTests : ServiceTest
         WaitUntil(() => first.Mood == 3, 10f);
         Assert.Contains("BubbleSprite sprite neutral", Look("Client01"));
         Assert.Equal(0, Played("customer_to_angry"));
-        WaitUntil(() => first.Mood == 1, 5f);
+        WaitUntil(() => first.Mood == 2, 3f);
         Assert.Contains("BubbleSprite sprite angry", Look("Client01"));
+        Assert.Equal(1, Played("customer_to_angry"));
+        WaitUntil(() => first.Mood == 1, 3f);
         Assert.Equal(1, Played("customer_to_angry"));
 
         WaitUntil(() => first.Mood == 0, 3f);
@@ -184,7 +186,7 @@ public class CustomerTests : ServiceTest
     }
 
     [Fact]
-    public void SeveralOrdersAreHandedOverAtOnceAndTheHappyExitBonusSkipsItsSender()
+    public void SeveralOrdersAreHandedOverAtOnceNoTipBelowMoodFiveAndTheHappyBonusSkipsItsSender()
     {
         Heard heard = Play(2);
         Client first = CurrentLevel.Tables[0].Clients[0];
@@ -208,13 +210,14 @@ public class CustomerTests : ServiceTest
         Assert.False(LocalSingletonBehaviour<InventoryManager>.I.Contains(new[] { 31, 32 }));
 
         WaitUntil(() => seat.CurrentState == ClientController.State.WaitForCheck, 3f);
-        mood = first.Mood;
+        first.Mood = mood = 4;
         int otherMood = other.Mood;
         Click("Table01");
         WaitUntil(() => seat.CurrentClient == null, 5f);
         Assert.Equal(mood + 1, first.Mood);
         Assert.Equal(otherMood + 2, other.Mood);
-        Assert.Equal(new[] { 5, 18 }, Coins().Select(coin => coin.Value).OrderBy(v => v));
+        // Below mood 5 the client leaves no tip: only the bill of both orders.
+        Assert.Equal(new[] { 18 }, Coins().Select(coin => coin.Value));
         AssertNoErrors();
     }
 }
