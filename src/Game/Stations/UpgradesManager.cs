@@ -24,10 +24,6 @@ public class UpgradesManager : LocalSingletonBehaviour<UpgradesManager>
     }
 
     /// <summary>
-    /// 0 when neither the level nor the save has the upgrade. The shop scene has no
-    /// LevelInitManager and reads the level it leads to.
-    /// </summary>
-    /// <summary>
     /// The shop (a scene without a LevelInitManager) shows every station's preview on its start.
     /// </summary>
     private void Start()
@@ -41,6 +37,10 @@ public class UpgradesManager : LocalSingletonBehaviour<UpgradesManager>
         }
     }
 
+    /// <summary>
+    /// 0 when neither the level nor the save has the upgrade. The shop scene has no
+    /// LevelInitManager and reads the level it leads to.
+    /// </summary>
     public int GetValueUpgradeWithName(string name)
     {
         Level level = LocalSingletonBehaviour<LevelInitManager>.I != null
