@@ -52,7 +52,7 @@ public static class Program
         {
             Engine.StartScene(start);
         }
-        Engine.Frame();
+        Engine.Run(0.1f);
 
         string line;
         while ((line = Console.ReadLine()) != null)
