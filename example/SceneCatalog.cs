@@ -103,8 +103,7 @@ public static partial class SceneCatalog
         Set(achievements, "pointStart", start);
         Set(achievements, "pointEnd", end);
         GameObject popup = UI("AchievementPopup");
-        Label("AchievementText", popup.transform);
-        popup.AddComponent<UIAchievment>();
+        Set(popup.AddComponent<UIAchievment>(), "label", Label("AchievementText", popup.transform));
         Engine.RegisterPrefab("Pool/" + (int)GamePrefabs.Achievment, popup);
         return achievements;
     }
