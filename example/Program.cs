@@ -79,7 +79,7 @@ public static class Program
             case "click" when argument != null:
                 if (!Engine.Click(argument))
                 {
-                    Console.WriteLine(GameObject.Find(argument) == null ? "no active object " + argument : "cannot press " + argument);
+                    Console.WriteLine(Engine.FindClickable(argument) == null ? "no active object " + argument : "cannot press " + argument);
                 }
                 break;
             case "wait" when argument != null && float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):

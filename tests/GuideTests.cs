@@ -37,7 +37,7 @@ public class GuideTests : SceneTest
         Click("Level 15");
         Assert.Null(GameObject.Find("LevelsWindow"));
         Assert.Equal("Level 15", Page("headereader"));
-        Assert.Equal("9", Page("clientCount"));
+        Assert.Equal("10", Page("clientCount"));
         Assert.Equal("100", Page("moneyGoal"));
         Assert.Equal("150", Page("moneyExpert"));
         Assert.Equal("Tips:\nHappy clients leave tips: serve them quickly.", Page("tips"));

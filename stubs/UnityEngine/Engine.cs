@@ -225,8 +225,7 @@ namespace UnityEngine
         /// </summary>
         public static bool Click(string name)
         {
-            // Objects of one name (copies of a prefab) are told apart by the text they show.
-            GameObject go = GameObject.Find(name) ?? SceneObjects().FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<Button>() != null && o.GetComponentInChildren<Text>()?.text == name);
+            GameObject go = FindClickable(name);
             if (go == null)
             {
                 return false;
@@ -259,6 +258,15 @@ namespace UnityEngine
                 Debug.LogException(e);
             }
             return true;
+        }
+
+        /// <summary>
+        /// The active object of that name, else the button showing that text (copies of a prefab
+        /// share one name and are told apart by their text).
+        /// </summary>
+        public static GameObject FindClickable(string name)
+        {
+            return GameObject.Find(name) ?? SceneObjects().FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<Button>() != null && o.GetComponentInChildren<Text>()?.text == name);
         }
 
         private static List<T> Handlers<T>(GameObject go)
