@@ -60,7 +60,7 @@ public class CustomerTests : ServiceTest
         Client client = seat.CurrentClient;
         Assert.Same(CurrentLevel.Tables.Single(table => table.Number == 5).Clients[0], client);
         Click("PhotoZone");
-        WaitUntil(() => heard.Of("OnOrderAppear").Any(n => n.sender == seat), 5f);
+        WaitUntil(() => heard.Of("OnOrderAppear").Any(n => ReferenceEquals(n.sender, seat)), 5f);
 
         Click("PhotoZone");
         QueueManager queue = LocalSingletonBehaviour<QueueManager>.I;
