@@ -54,16 +54,16 @@ public class JuicerFreezerTests : StationTest
         Play(4);
         BlenderObject blender = Get<BlenderObject>("Blender01");
         Click("Fruitbin1");
-        WaitFor(() => InInventory("001_Fruit01") == 1);
+        WaitUntil(() => InInventory("001_Fruit01") == 1);
         Click("Blender01");
-        WaitFor(() => blender.IsWorking);
+        WaitUntil(() => blender.IsWorking);
         float start = Time.time;
         Assert.Equal(0, InInventory("001_Fruit01"));
         Slider bar = GameObject.Find("BlenderProgressBar(Clone)").GetComponent<Slider>();
         Wait(1.5f);
         Assert.Equal(0.5f, bar.value, 1);
 
-        WaitFor(() => Sprite("JuicerTray01") != null);
+        WaitUntil(() => Sprite("JuicerTray01") != null);
         Assert.Equal(3f, Time.time - start, 1);
         Assert.Equal("004_Juice01", Sprite("JuicerTray01"));
         Assert.False(blender.IsWorking);
@@ -85,14 +85,14 @@ public class JuicerFreezerTests : StationTest
         {
             Click("Fruitbin1");
         }
-        WaitFor(() => InInventory("001_Fruit01") == 3);
+        WaitUntil(() => InInventory("001_Fruit01") == 3);
         for (int i = 0; i < 3; i++)
         {
             Click("Blender01");
         }
         Assert.All(blenders, blender => Assert.Single(blender.pointers));
 
-        WaitFor(() => Sprite("JuicerTray01") != null);
+        WaitUntil(() => Sprite("JuicerTray01") != null);
         Wait(1f);
         Assert.Equal(new[] { false, true, true }, System.Array.ConvertAll(blenders, blender => blender.IsWorking));
 
@@ -121,12 +121,12 @@ public class JuicerFreezerTests : StationTest
             Click("Fruitbin1");
         }
         Click("Blender01");
-        WaitFor(() => Sprite("JuicerTray01") != null);
+        WaitUntil(() => Sprite("JuicerTray01") != null);
         Click("JuicerTray01");
-        WaitFor(() => InInventory("004_Juice01") == 1);
+        WaitUntil(() => InInventory("004_Juice01") == 1);
 
         Click("Freezer1");
-        WaitFor(() => first.IsWorking);
+        WaitUntil(() => first.IsWorking);
         float start = Time.time;
         Assert.Equal(0, InInventory("004_Juice01"));
         Assert.Same(second, freezers.GetFreeFreezer());
@@ -135,7 +135,7 @@ public class JuicerFreezerTests : StationTest
         Wait(1.25f);
         Assert.Equal(0.5f, bar.Value, 1);
 
-        WaitFor(() => Times("FreezerEndWork").Count == 1);
+        WaitUntil(() => Times("FreezerEndWork").Count == 1);
         Assert.Equal(2.5f, Time.time - start, 1);
         Assert.Equal("007_juice01_ice", Sprite("Freezer1"));
         Assert.False(bar.gameObject.activeSelf);

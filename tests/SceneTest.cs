@@ -51,6 +51,18 @@ public abstract class SceneTest : IDisposable
         Engine.Run(seconds);
     }
 
+    /// <summary>
+    /// Runs frames until the condition holds, failing after that much game time.
+    /// </summary>
+    protected static void WaitUntil(Func<bool> done, float seconds = 10f)
+    {
+        for (float time = 0f; !done(); time += Engine.Step)
+        {
+            Assert.True(time < seconds, "timed out");
+            Engine.Frame();
+        }
+    }
+
     protected static void Click(string name)
     {
         Assert.True(Engine.Click(name), "cannot click " + name);

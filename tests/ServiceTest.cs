@@ -74,15 +74,6 @@ public abstract class ServiceTest : SceneTest, IDisposable
         return Engine.Find(name).GetComponent<ClientController>();
     }
 
-    protected static void WaitUntil(Func<bool> done, float seconds)
-    {
-        for (float time = 0f; !done(); time += Engine.Step)
-        {
-            Assert.True(time < seconds, "timed out");
-            Engine.Frame();
-        }
-    }
-
     protected static List<DropObject> Coins()
     {
         return UnityEngine.Object.FindObjectsOfType<DropObject>().ToList();

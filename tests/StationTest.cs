@@ -47,14 +47,6 @@ public abstract class StationTest : SceneTest
         return Posts.FindAll(post => post.Key == name).ConvertAll(post => post.Value);
     }
 
-    protected static void WaitFor(Func<bool> condition, float seconds = 10f)
-    {
-        for (float end = Time.time + seconds; !condition(); Engine.Frame())
-        {
-            Assert.True(Time.time < end, "timed out");
-        }
-    }
-
     protected static T Get<T>(string name) where T : Component
     {
         return GameObject.Find(name).GetComponent<T>();

@@ -19,7 +19,7 @@ public class StationsTests : StationTest
         Assert.True(Vector3.Distance(waiter.position, bin.transform.position) < distance);
         Assert.Equal(0, InInventory("001_Fruit01"));
 
-        WaitFor(() => InInventory("001_Fruit01") == 1);
+        WaitUntil(() => InInventory("001_Fruit01") == 1);
         Assert.True(Vector3.Distance(waiter.position, bin.transform.position) <= 5f);
         Assert.True(bin.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("IsArrive"));
         Ingredient fruit = LocalSingletonBehaviour<InventoryManager>.I.GetItem(new[] { 1 });
@@ -92,7 +92,7 @@ public class StationsTests : StationTest
         Assert.Equal(0, InInventory("00"));
 
         LocalSingletonBehaviour<QueueManager>.I.stopQueue = false;
-        WaitFor(() => bin.pointers.Count == 2);
+        WaitUntil(() => bin.pointers.Count == 2);
         Assert.Equal(new[] { x - step, x + step }, bin.pointers.ConvertAll(p => p.position));
         Wait(2f);
         string slots = Look("Inventory");
@@ -113,16 +113,16 @@ public class StationsTests : StationTest
         Click("Plate01");
         Assert.Equal(3, plate.pointers.Count);
 
-        WaitFor(() => Times("OnBarStartCooking").Count == 1);
+        WaitUntil(() => Times("OnBarStartCooking").Count == 1);
         Assert.True(bar.gameObject.activeSelf);
         Assert.Equal(plate.transform.position - new Vector3(0f, 0f, 50f), bar.transform.position);
-        WaitFor(() => Times("OnBarOrderComplete").Count == 1);
+        WaitUntil(() => Times("OnBarOrderComplete").Count == 1);
         Assert.Equal(3f * 0.85f, Times("OnBarOrderComplete")[0] - Times("OnBarStartCooking")[0], 1);
         Assert.Equal("031_Steak01", Sprite("BarTray01"));
         Assert.Null(Sprite("BarTray02"));
         Assert.Equal(2, plate.pointers.Count);
 
-        WaitFor(() => Times("OnBarOrderComplete").Count == 2);
+        WaitUntil(() => Times("OnBarOrderComplete").Count == 2);
         Assert.Equal("031_Steak01", Sprite("BarTray02"));
         Wait(4f);
         Assert.Single(Times("OnBarStartCooking"), t => t > Times("OnBarOrderComplete")[1] - 0.1f);
