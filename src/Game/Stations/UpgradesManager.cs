@@ -11,6 +11,8 @@ public class UpgradesManager : LocalSingletonBehaviour<UpgradesManager>
 {
     private List<IUpgradeObject> upgradeObjects;
 
+    private Dictionary<string, int> upgrades;
+
     public List<IUpgradeObject> UpgradeObjects
     {
         get
@@ -39,18 +41,21 @@ public class UpgradesManager : LocalSingletonBehaviour<UpgradesManager>
 
     /// <summary>
     /// 0 when neither the level nor the save has the upgrade. The shop scene has no
-    /// LevelInitManager and reads the level it leads to.
+    /// LevelInitManager and reads the level it leads to. The save is read once a scene.
     /// </summary>
     public int GetValueUpgradeWithName(string name)
     {
-        Level level = LocalSingletonBehaviour<LevelInitManager>.I != null
-            ? LocalSingletonBehaviour<LevelInitManager>.I.CurrentLevel
-            : GlobalSingletonBehaviour<LevelsData>.I.GetLevel(Mathf.Max(GlobalSingletonBehaviour<TransitionManager>.I.TargetLevel, 1));
+        if (upgrades == null)
+        {
+            Level level = LocalSingletonBehaviour<LevelInitManager>.I != null
+                ? LocalSingletonBehaviour<LevelInitManager>.I.CurrentLevel
+                : GlobalSingletonBehaviour<LevelsData>.I.GetLevel(Mathf.Max(GlobalSingletonBehaviour<TransitionManager>.I.TargetLevel, 1));
 
-        GlobalSingletonBehaviour<UserData>.I.LoadDumps();
-        DumpLevel dump = Array.Find(GlobalSingletonBehaviour<UserData>.I.LoadedDumps, d => d.Number == level.Number);
+            GlobalSingletonBehaviour<UserData>.I.LoadDumps();
+            DumpLevel dump = Array.Find(GlobalSingletonBehaviour<UserData>.I.LoadedDumps, d => d.Number == level.Number);
 
-        Dictionary<string, int> upgrades = GlobalSingletonBehaviour<TransitionManager>.I.GetFinalUpgrades(dump != null ? dump.Upgrades : null, level.ObjectsUpgrades);
+            upgrades = GlobalSingletonBehaviour<TransitionManager>.I.GetFinalUpgrades(dump != null ? dump.Upgrades : null, level.ObjectsUpgrades);
+        }
         int value;
         return upgrades.TryGetValue(name, out value) ? value : 0;
     }
