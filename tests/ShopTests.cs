@@ -90,8 +90,9 @@ public class ShopTests : TutorialSceneTest
     [Fact]
     public void PreviewsShowTheLevelsUpgradesAndEachShownUpgrade()
     {
-        Save("{ \"Levels\": [ { \"Number\": 5, \"Scores\": 0, \"Upgrades\": { \"JuicerTraies\": 3 } } ] }");
+        Save("{ \"TutorialTurn\": true, \"Levels\": [ { \"Number\": 5, \"Scores\": 0, \"Upgrades\": { \"JuicerTraies\": 3 } } ] }");
         OpenShop(5);
+        Assert.True(Pressable("ButtonStart"));
         foreach (string model in new[] { "Fruitbin1_1(Clone)", "Fruitbin3_1(Clone)", "Juicer1_13(Clone)", "Freezer_10(Clone)", "BarTray02" })
         {
             Assert.NotNull(GameObject.Find(model));

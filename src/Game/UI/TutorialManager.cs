@@ -22,11 +22,12 @@ public class TutorialManager : LocalSingletonBehaviour<TutorialManager>
     }
 
     /// <summary>
-    /// In a game scene the upgrade hints launch the tutorial; the shop has none, so it launches here.
+    /// In a game scene the upgrade hints launch the tutorial; the shop has none, so it launches here,
+    /// unless the player turned the tutorials off.
     /// </summary>
     private void Start()
     {
-        if (LocalSingletonBehaviour<LevelInitManager>.I == null)
+        if (LocalSingletonBehaviour<LevelInitManager>.I == null && !GlobalSingletonBehaviour<UserData>.I.GetTutorialTurnState())
         {
             LaunchTutorialImplementation();
         }
