@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-    private const string Usage = "commands: click NAME | wait SECONDS | key KEY | look [NAME]";
+    private const string Usage = "commands: click NAME | wait SECONDS | key KEY | look [NAME] | post NAME [NUMBER] | upgrade OBJECT NAME LEVEL";
 
     public static int Main(string[] args)
     {
@@ -74,6 +74,8 @@ public static class Program
         int space = line.IndexOf(' ');
         string command = space < 0 ? line : line.Substring(0, space);
         string argument = space < 0 ? null : line.Substring(space + 1).Trim();
+        string[] words = argument == null ? new string[0] : argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        int number = 0;
         switch (command)
         {
             case "click" when argument != null:
@@ -91,6 +93,19 @@ public static class Program
                 break;
             case "look":
                 Console.WriteLine(Engine.Look(argument));
+                break;
+            // The posts and calls of the game's parts that are not here: the shop's panels, the firework.
+            case "post" when words.Length == 1 || words.Length == 2 && int.TryParse(words[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out number):
+                NotificationCenter.DefaultCenter().PostNotification(null, words[0], words.Length == 2 ? (object)number : null);
+                break;
+            case "upgrade" when words.Length == 3 && int.TryParse(words[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out number):
+                IUpgradeObject upgradeObject = GameObject.Find(words[0])?.GetComponent<IUpgradeObject>();
+                if (upgradeObject == null)
+                {
+                    Console.WriteLine("no upgrade object " + words[0]);
+                    break;
+                }
+                upgradeObject.ShowUpgrade(new UpgradeValue(words[1], number));
                 break;
             default:
                 Console.WriteLine(Usage);

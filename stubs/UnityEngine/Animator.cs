@@ -13,7 +13,7 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        private readonly string state;
+        internal readonly string state;
 
         internal AnimatorStateInfo(string state)
         {

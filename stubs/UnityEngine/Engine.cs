@@ -276,7 +276,8 @@ namespace UnityEngine
 
         /// <summary>
         /// The scene's name and index, then the active objects as an indented tree with their
-        /// texts, sprites, slider values and buttons (or only the subtree of the object named).
+        /// texts, sprites, slider values and buttons (or only the subtree of the object named, its
+        /// own line adding its position, sorting order and facing, animator state and image fill).
         /// </summary>
         public static string Look(string name = null)
         {
@@ -289,7 +290,7 @@ namespace UnityEngine
                 {
                     return text.Append("\nno active object ").Append(name).ToString();
                 }
-                Describe(go, 0, text);
+                Describe(go, 0, text, true);
                 return text.ToString();
             }
             foreach (GameObject go in SceneObjects().Where(go => go.transform.parentTransform == null).ToList())
@@ -299,7 +300,7 @@ namespace UnityEngine
             return text.ToString();
         }
 
-        private static void Describe(GameObject go, int depth, StringBuilder text)
+        private static void Describe(GameObject go, int depth, StringBuilder text, bool named = false)
         {
             if (!go.activeInHierarchy)
             {
@@ -328,6 +329,25 @@ namespace UnityEngine
             if (button != null)
             {
                 text.Append(button.interactable && button.enabled ? " [button]" : " [button, disabled]");
+            }
+            if (named)
+            {
+                text.Append(" at ").Append(go.transform.position);
+                foreach (Component component in go.components)
+                {
+                    switch (component)
+                    {
+                        case SpriteRenderer sprite:
+                            text.Append(" order ").Append(sprite.sortingOrder).Append(go.transform.localScale.x < 0f ? " facing left" : " facing right");
+                            break;
+                        case Animator animator:
+                            text.Append(" state ").Append(animator.GetCurrentAnimatorStateInfo(0).state);
+                            break;
+                        case Image image when image.fillAmount < 1f:
+                            text.Append(" fill ").Append(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+                            break;
+                    }
+                }
             }
             foreach (Transform child in go.transform.children)
             {
