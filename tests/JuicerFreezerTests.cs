@@ -110,6 +110,20 @@ public class JuicerFreezerTests : StationTest
     }
 
     [Fact]
+    public void AFruitOneBlenderHasTakenIsNotHandedToTheNext()
+    {
+        Play(4, "\"JuicerBlenders\": 2, \"JuicerTraies\": 2");
+        Click("Fruitbin1");
+        WaitUntil(() => InInventory("001_Fruit01") == 1);
+        Click("Blender01");
+        Click("Blender01");
+        Wait(8f);
+        Assert.Equal("004_Juice01", Sprite("JuicerTray01"));
+        Assert.Null(Sprite("JuicerTray02"));
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void FreezerIcesAJuiceAndHandsItOverUnlessTheInventoryIsFullWhileGetFreeFreezerSkipsBusyAndFullUnits()
     {
         Play(61);

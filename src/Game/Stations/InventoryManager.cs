@@ -15,6 +15,11 @@ public class InventoryManager : LocalSingletonBehaviour<InventoryManager>
 
     private readonly List<Ingredient> items = new List<Ingredient>();
 
+    /// <summary>
+    /// The item a station has taken and not yet removed; QueueManager holds the waiter until it goes.
+    /// </summary>
+    public Ingredient Taken { get; private set; }
+
     public bool InventoryIsFull
     {
         get { return items.Count >= slots.Count; }
@@ -34,16 +39,16 @@ public class InventoryManager : LocalSingletonBehaviour<InventoryManager>
 
     public Ingredient GetItem(int[] values)
     {
-        return GetItem(values, 0, -1);
+        return items.Find(item => Array.IndexOf(values, item.Value) >= 0);
     }
 
     /// <summary>
-    /// The first item of values whose product with addedValue stays below maxResult; a negative
-    /// maxResult sets no bound.
+    /// A station takes the first item of values whose product with addedValue stays below
+    /// maxResult; a negative maxResult sets no bound.
     /// </summary>
     public Ingredient GetItem(int[] values, int addedValue, int maxResult)
     {
-        return items.Find(item => Array.IndexOf(values, item.Value) >= 0 && (maxResult < 0 || item.Value + addedValue < maxResult));
+        return Taken = items.Find(item => Array.IndexOf(values, item.Value) >= 0 && (maxResult < 0 || item.Value + addedValue < maxResult));
     }
 
     private void AddToInventory(Notification notification)
@@ -69,6 +74,7 @@ public class InventoryManager : LocalSingletonBehaviour<InventoryManager>
     private void RemoveFromInventory(Notification notification)
     {
         items.Remove((Ingredient)notification.data);
+        Taken = null;
         UpdateSlots();
         OnChanged();
     }

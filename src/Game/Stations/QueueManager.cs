@@ -43,7 +43,7 @@ public class QueueManager : LocalSingletonBehaviour<QueueManager>
     {
         if (current == null)
         {
-            if (stopQueue || queue.Count == 0)
+            if (stopQueue || queue.Count == 0 || LocalSingletonBehaviour<InventoryManager>.I.Taken != null)
             {
                 return;
             }
