@@ -52,6 +52,19 @@ public class CustomerTests : ServiceTest
     }
 
     [Fact]
+    public void NoClientSitsWhileLevelOnesHintHoldsTheOrders()
+    {
+        StartLevel(1);
+        Wait(30f);
+        Assert.Null(Seat("Client01").CurrentClient);
+        Assert.Contains("Clocks \"\"", Look("Clocks"));
+
+        Click("HintClose");
+        WaitUntil(() => Seat("Client01").isAppeared, 5f);
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void PhotoZoneClientIsServedBySnapshot()
     {
         Heard heard = Play(12);
@@ -200,8 +213,10 @@ public class CustomerTests : ServiceTest
         WaitUntil(() => seat.CurrentState == ClientController.State.WaitForOrder, 5f);
         Assert.Contains("Order2 sprite 031_Steak01", Look("Table01"));
 
-        Cook(1);
         Cook(2);
+        Assert.DoesNotContain("Highlight", Look("Table01"));
+        Cook(1);
+        Assert.Contains("Highlight", Look("Table01"));
         int mood = first.Mood;
         Click("Table01");
         WaitUntil(() => first.Orders.Count == 0, 3f);

@@ -179,4 +179,24 @@ public class StationsTests : StationTest
         Assert.Equal(3, pending());
         AssertNoErrors();
     }
+
+    [Fact]
+    public void AJuiceOfABinsFruitBillsTheJuicesCostPlusTheBinsAddedCost()
+    {
+        Play(21, "\"Fruitbin1\": 2");
+        ClientController client = Get<ClientController>("Client01");
+        WaitUntil(() => client.isAppeared);
+        Click("Table01");
+        WaitUntil(() => client.CurrentState == ClientController.State.WaitForOrder);
+        Click("Fruitbin1");
+        Click("Blender01");
+        WaitUntil(() => Sprite("JuicerTray01") != null);
+        Click("JuiceHandle01");
+        Click("Table01");
+        WaitUntil(() => client.CurrentState == ClientController.State.WaitForCheck);
+        Click("Table01");
+        Wait(0.5f);
+        Assert.Contains(Object.FindObjectsOfType<DropObject>(), coin => coin.Value == 10 + 2);
+        AssertNoErrors();
+    }
 }

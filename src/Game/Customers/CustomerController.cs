@@ -54,7 +54,8 @@ public class CustomerController : ClientController
             }
             foreach (ClientOrder order in CurrentClient.Orders)
             {
-                NotificationCenter.DefaultCenter().PostNotification(this, "RemoveFromInventory", LocalSingletonBehaviour<InventoryManager>.I.GetItem(new[] { order.ingredient.Value }));
+                order.ingredient = LocalSingletonBehaviour<InventoryManager>.I.GetItem(new[] { order.ingredient.Value });
+                NotificationCenter.DefaultCenter().PostNotification(this, "RemoveFromInventory", order.ingredient);
             }
             CompleteOrders();
         }
@@ -66,7 +67,7 @@ public class CustomerController : ClientController
     }
 
     /// <summary>
-    /// The bill is the sum of the prices of the orders served.
+    /// The bill is the sum of the prices of the items served, which the hand-over put in the orders.
     /// </summary>
     public override void TakePayment()
     {

@@ -41,6 +41,8 @@ public class CustomerManager : LocalSingletonBehaviour<CustomerManager>
         {
             seated[table] = 0;
         }
+        // A frame later, once every handler of "OnLevelStart" has run: a tutorial may close orders.
+        yield return null;
         while (RemainedClients() > 0)
         {
             while (!LocalSingletonBehaviour<LevelLoopManager>.I.OrderIsOpen || LocalSingletonBehaviour<LevelLoopManager>.I.IsPause)

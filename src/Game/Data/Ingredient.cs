@@ -35,9 +35,12 @@ public class Ingredient
 
     /// <summary>
     /// Cooking adds values: fruit 1 and blend 10 give juice 11, juice 11 and ice 100 give 111.
+    /// The product keeps the added costs of what went in.
     /// </summary>
     public static Ingredient operator +(Ingredient a, Ingredient b)
     {
-        return GameConst.GetIngredientWithValue(a.Value + b.Value);
+        Ingredient product = GameConst.GetIngredientWithValue(a.Value + b.Value);
+        product.SetAddedCost(a.AddedCost + b.AddedCost);
+        return product;
     }
 }

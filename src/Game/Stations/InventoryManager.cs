@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The waiter's hands: one item per slot. Takes items on "AddToInventory" and tells the sender
-/// whether it took them, gives them up on "RemoveFromInventory", and lights the orders of the
-/// clients whose shown orders it holds.
+/// whether it took them, gives them up on "RemoveFromInventory", and lights the clients that show
+/// their orders when it holds all of them.
 /// </summary>
 public class InventoryManager : LocalSingletonBehaviour<InventoryManager>
 {
@@ -105,7 +105,7 @@ public class InventoryManager : LocalSingletonBehaviour<InventoryManager>
     }
 
     /// <summary>
-    /// Lights each seated client whose shown orders are all in the inventory.
+    /// Lights each seated client that shows its orders when they are all in the inventory.
     /// </summary>
     private void HighlightOrders()
     {
@@ -116,8 +116,8 @@ public class InventoryManager : LocalSingletonBehaviour<InventoryManager>
             {
                 continue;
             }
-            List<ClientOrder> shown = client.CurrentClient.Orders.FindAll(order => order.Revealed);
-            if (shown.Count > 0 && shown.TrueForAll(order => items.Exists(item => item.Value == order.ingredient.Value)))
+            List<ClientOrder> orders = client.CurrentClient.Orders;
+            if (orders.Exists(order => order.Revealed) && orders.TrueForAll(order => items.Exists(item => item.Value == order.ingredient.Value)))
             {
                 client.OnHighlightOnCurrentOrder();
             }
