@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class CustomerTests : ServiceTest
@@ -233,6 +234,62 @@ public class CustomerTests : ServiceTest
         Assert.Equal(otherMood + 2, other.Mood);
         // Below mood 5 the client leaves no tip: only the bill of both orders.
         Assert.Equal(new[] { 18 }, Coins().Select(coin => coin.Value));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void LevelPlayedToItsLastCoinSavesItsMoneyAndTheMapOpensTheNextLevel()
+    {
+        Heard heard = Play(1);
+        Wait(7.5f);
+        Click("HintClose");
+        WaitUntil(() => Seat("Client01").isAppeared && Seat("Client02").isAppeared, 10f);
+        foreach (string table in new[] { "01", "02" })
+        {
+            ClientController seat = Seat("Client" + table);
+            Click("Table" + table);
+            WaitUntil(() => seat.CurrentState == ClientController.State.WaitForOrder, 5f);
+            Cook(1);
+            Click("Table" + table);
+            WaitUntil(() => seat.CurrentState == ClientController.State.WaitForCheck, 5f);
+            Click("Table" + table);
+            WaitUntil(() => seat.CurrentClient == null, 5f);
+        }
+        while (Coins().Count > 1)
+        {
+            Click("Coin(Clone)");
+        }
+        Wait(1f);
+        Assert.Equal("GameWorld01", SceneManager.GetActiveScene().name);
+
+        Click("Coin(Clone)");
+        WaitUntil(() => SceneManager.GetActiveScene().name == "metaMap", 3f);
+        Wait(1f);
+        int money = heard.Of("TakeMoneyTask").Sum(n => (int)n.data);
+        Assert.True(money >= GlobalSingletonBehaviour<LevelsData>.I.GetLevel(1).Goal);
+        Assert.Equal(new[] { (1, money), (2, 0) }, GlobalSingletonBehaviour<UserData>.I.LoadedDumps.Select(dump => (dump.Number, dump.Scores)));
+        Assert.Equal(new[] { "passlevels 1", "passworld1 1" }, heard.Of("AchievmentHandler").Select(n => (AchievmentInfo)n.data)
+            .Where(info => info.ShortName.StartsWith("pass")).Select(info => info.ShortName + " " + info.DeltaProgress));
+        Assert.Contains("Level02 [button]\n    Number \"2\"\n    LevelFlag", Look("World01"));
+        Assert.Contains("Level03 [button, disabled]", Look("World01"));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void LevelWithNoClientLeftWaitsForTheHintToCloseAndAWorseRunKeepsTheSavedLevel()
+    {
+        Save("{ \"Levels\": [ { \"Number\": 1, \"Scores\": 5, \"Upgrades\": { \"Bar1PlatesNum\": 2 } } ] }");
+        StartLevel(1);
+        CurrentLevel.Tables.ForEach(table => table.Clients.Clear());
+        Wait(7.5f);
+        Assert.Equal("GameWorld01", SceneManager.GetActiveScene().name);
+
+        Click("HintClose");
+        WaitUntil(() => SceneManager.GetActiveScene().name == "metaMap", 3f);
+        Wait(1f);
+        DumpLevel saved = GlobalSingletonBehaviour<UserData>.I.LoadedDumps.Single();
+        Assert.Equal((1, 5, 2), (saved.Number, saved.Scores, saved.Upgrades["Bar1PlatesNum"]));
+        Assert.Contains("Level02 [button, disabled]", Look("World01"));
         AssertNoErrors();
     }
 }

@@ -115,8 +115,31 @@ public class UserData : GlobalSingletonBehaviour<UserData>
             ["Progress"] = new JArray(achievment.Single ? achievment.Progress : new List<int> { achievment.GetSumProgress() }),
             ["Done"] = new JArray(achievment.Targets.Where(target => target.Done).Select(target => target.Value))
         };
-        Directory.CreateDirectory(Application.persistentDataPath);
-        File.WriteAllText(SavePath, save.ToString());
+        Write();
+    }
+
+    /// <summary>
+    /// Writes a played level's entry: the better of its saved score and this one, its saved
+    /// upgrades kept; when openNext, the next level gets an entry (Scores 0) unless it has one.
+    /// </summary>
+    public void SaveLevel(int number, int scores, bool openNext)
+    {
+        if (Save["Levels"] == null)
+        {
+            save["Levels"] = new JArray();
+        }
+        JArray levels = (JArray)save["Levels"];
+        JToken level = levels.FirstOrDefault(saved => (int)saved["Number"] == number);
+        if (level == null)
+        {
+            levels.Add(level = new JObject { ["Number"] = number, ["Scores"] = 0 });
+        }
+        level["Scores"] = System.Math.Max((int)level["Scores"], scores);
+        if (openNext && !levels.Any(saved => (int)saved["Number"] == number + 1))
+        {
+            levels.Add(new JObject { ["Number"] = number + 1, ["Scores"] = 0 });
+        }
+        Write();
     }
 
     /// <summary>
@@ -133,6 +156,12 @@ public class UserData : GlobalSingletonBehaviour<UserData>
     public bool GetTutorialTurnState()
     {
         return (bool?)Save["TutorialTurn"] ?? false;
+    }
+
+    private void Write()
+    {
+        Directory.CreateDirectory(Application.persistentDataPath);
+        File.WriteAllText(SavePath, save.ToString());
     }
 
     private void Load()
