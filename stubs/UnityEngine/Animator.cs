@@ -39,12 +39,6 @@ namespace UnityEngine
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         [NonSerialized]
-        private Dictionary<string, int> ints = new Dictionary<string, int>();
-
-        [NonSerialized]
-        private Dictionary<string, float> floats = new Dictionary<string, float>();
-
-        [NonSerialized]
         private string state = "Default";
 
         [NonSerialized]
@@ -64,31 +58,20 @@ namespace UnityEngine
             return bools.TryGetValue(name, out bool value) && value;
         }
 
+        /// <summary>
+        /// No state here follows integer or float parameters.
+        /// </summary>
         public void SetInteger(string name, int value)
         {
-            ints[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return ints.TryGetValue(name, out int value) ? value : 0;
         }
 
         public void SetFloat(string name, float value)
         {
-            floats[name] = value;
         }
 
         public void SetTrigger(string name)
         {
             Enter(name);
-        }
-
-        /// <summary>
-        /// Triggers act at once here, so none is ever left pending.
-        /// </summary>
-        public void ResetTrigger(string name)
-        {
         }
 
         public void Play(string stateName)

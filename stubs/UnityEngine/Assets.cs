@@ -40,12 +40,6 @@ namespace UnityEngine
         public int sortingOrder;
 
         public int sortingLayerID;
-
-        public string sortingLayerName = "Default";
-
-        public bool enabled = true;
-
-        public bool flipX;
     }
 
     public class ParticleSystem : Component
@@ -55,11 +49,6 @@ namespace UnityEngine
         public void Play()
         {
             isPlaying = true;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
         }
     }
 }

@@ -64,37 +64,19 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool on = true;
-
         /// <summary>
         /// A disabled behaviour gets no Start/Update; its coroutines go on.
         /// </summary>
-        public bool enabled
-        {
-            get { return on; }
-            set
-            {
-                if (on == value)
-                {
-                    return;
-                }
-                on = value;
-                if (this is MonoBehaviour behaviour && behaviour.awoken && owner.activeInHierarchy)
-                {
-                    Engine.Send(behaviour, value ? "OnEnable" : "OnDisable");
-                }
-            }
-        }
+        public bool enabled { get; set; } = true;
 
         public bool isActiveAndEnabled
         {
-            get { return on && owner.activeInHierarchy; }
+            get { return enabled && owner.activeInHierarchy; }
         }
     }
 
     /// <summary>
-    /// Base of the scripts: the engine calls Awake, OnEnable, Start, Update, LateUpdate, OnDisable
-    /// and OnDestroy by name.
+    /// Base of the scripts: the engine calls Awake, Start, Update and OnDestroy by name.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {

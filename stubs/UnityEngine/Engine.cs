@@ -37,7 +37,7 @@ namespace UnityEngine
 
         private static readonly Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
 
-        private static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>Above zero while a scene is built or a copy is made: Awake waits.</summary>
         internal static int deferAwake;
@@ -148,8 +148,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: time, Start, Update, agents, coroutines, LateUpdate, then the end of the
-        /// frame (WaitForEndOfFrame, destroys, scene load) and the input is cleared.
+        /// One frame: time, Start, Update, agents, coroutines, then the end of the frame
+        /// (WaitForEndOfFrame, destroys, scene load) and the input is cleared.
         /// </summary>
         public static void Frame()
         {
@@ -163,7 +163,13 @@ namespace UnityEngine
                     Send(behaviour, "Start");
                 }
             }
-            Call("Update");
+            foreach (MonoBehaviour behaviour in behaviours.ToArray())
+            {
+                if (behaviour.started && !behaviour.destroyed && behaviour.isActiveAndEnabled)
+                {
+                    Send(behaviour, "Update");
+                }
+            }
             foreach (AI.NavMeshAgent agent in FindAll<AI.NavMeshAgent>(false, false))
             {
                 agent.Move(Step);
@@ -175,7 +181,6 @@ namespace UnityEngine
                     coroutine.Advance();
                 }
             }
-            Call("LateUpdate");
             foreach (Coroutine coroutine in coroutines.ToArray())
             {
                 if (!coroutine.finished && coroutine.WaitsForEndOfFrame)
@@ -189,17 +194,6 @@ namespace UnityEngine
                 Load(pendingIndex.Value);
             }
             keys.Clear();
-        }
-
-        private static void Call(string message)
-        {
-            foreach (MonoBehaviour behaviour in behaviours.ToArray())
-            {
-                if (behaviour.started && !behaviour.destroyed && behaviour.isActiveAndEnabled)
-                {
-                    Send(behaviour, message);
-                }
-            }
         }
 
         /// <summary>
@@ -221,7 +215,7 @@ namespace UnityEngine
 
         /// <summary>
         /// The player's tap on the first active object of that name: its pointer-down handlers,
-        /// else its click handlers, else its Button when interactable.
+        /// else its Button when interactable.
         /// </summary>
         public static bool Click(string name)
         {
@@ -232,17 +226,12 @@ namespace UnityEngine
             }
             PointerEventData data = new PointerEventData(null);
             List<IPointerDownHandler> down = Handlers<IPointerDownHandler>(go);
-            List<IPointerClickHandler> click = Handlers<IPointerClickHandler>(go);
             Button button = go.GetComponent<Button>();
             try
             {
                 if (down.Count > 0)
                 {
                     down.ForEach(handler => handler.OnPointerDown(data));
-                }
-                else if (click.Count > 0)
-                {
-                    click.ForEach(handler => handler.OnPointerClick(data));
                 }
                 else if (button != null && button.interactable && button.isActiveAndEnabled)
                 {
@@ -453,8 +442,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// OnDisable and OnDestroy on the behaviours that had Awake, their coroutines stopped, the
-        /// object taken from its parent.
+        /// OnDestroy on the behaviours that had Awake, their coroutines stopped, the object taken
+        /// from its parent.
         /// </summary>
         private static void DestroyNow(Object obj)
         {
@@ -503,10 +492,6 @@ namespace UnityEngine
             }
             if (behaviour.awoken)
             {
-                if (behaviour.isActiveAndEnabled)
-                {
-                    Send(behaviour, "OnDisable");
-                }
                 Send(behaviour, "OnDestroy");
             }
             StopCoroutines(behaviour);
@@ -525,8 +510,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// go (active itself) became active or inactive in the hierarchy: Awake/OnEnable or
-        /// OnDisable down its active subtree; deactivation stops the coroutines.
+        /// go (active itself) became active or inactive in the hierarchy: Awake down its active
+        /// subtree, or its coroutines stopped.
         /// </summary>
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
@@ -538,22 +523,11 @@ namespace UnityEngine
                 }
                 if (!nowActive)
                 {
-                    if (behaviour.awoken && behaviour.enabled)
-                    {
-                        Send(behaviour, "OnDisable");
-                    }
                     StopCoroutines(behaviour);
                 }
-                else if (!behaviour.awoken)
+                else if (deferAwake == 0)
                 {
-                    if (deferAwake == 0)
-                    {
-                        Awake(behaviour);
-                    }
-                }
-                else if (behaviour.enabled)
-                {
-                    Send(behaviour, "OnEnable");
+                    Awake(behaviour);
                 }
             }
             foreach (Transform child in go.transform.children.ToArray())
@@ -573,10 +547,6 @@ namespace UnityEngine
             }
             behaviour.awoken = true;
             Send(behaviour, "Awake");
-            if (!behaviour.destroyed && behaviour.isActiveAndEnabled)
-            {
-                Send(behaviour, "OnEnable");
-            }
         }
 
         /// <summary>
@@ -585,18 +555,18 @@ namespace UnityEngine
         /// </summary>
         internal static void Send(MonoBehaviour behaviour, string message)
         {
-            MethodInfo method = FindMethod(behaviour.GetType(), message, false);
-            if (method != null && Invoke(behaviour, method, null) is System.Collections.IEnumerator routine)
+            MethodInfo method = FindMethod(behaviour.GetType(), message);
+            if (method != null && Invoke(behaviour, method) is System.Collections.IEnumerator routine)
             {
                 behaviour.StartCoroutine(routine);
             }
         }
 
-        internal static object Invoke(MonoBehaviour behaviour, MethodInfo method, object[] arguments)
+        private static object Invoke(MonoBehaviour behaviour, MethodInfo method)
         {
             try
             {
-                return method.Invoke(behaviour, arguments);
+                return method.Invoke(behaviour, null);
             }
             catch (TargetInvocationException e)
             {
@@ -606,12 +576,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The most derived instance method of that name, private too, without parameters (or with
-        /// one when allowed).
+        /// The most derived instance method of that name, private too, without parameters.
         /// </summary>
-        internal static MethodInfo FindMethod(Type type, string name, bool oneParameter)
+        private static MethodInfo FindMethod(Type type, string name)
         {
-            (Type, string, bool) key = (type, name, oneParameter);
+            (Type, string) key = (type, name);
             if (methods.TryGetValue(key, out MethodInfo found))
             {
                 return found;
@@ -619,7 +588,7 @@ namespace UnityEngine
             for (Type t = type; found == null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= (oneParameter ? 1 : 0));
+                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0);
             }
             methods[key] = found;
             return found;

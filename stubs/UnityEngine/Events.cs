@@ -6,8 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public abstract class UnityEventBase
     {
         private List<Delegate> calls = new List<Delegate>();
@@ -25,11 +23,6 @@ namespace UnityEngine.Events
         protected Delegate[] Calls()
         {
             return calls.ToArray();
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
         }
 
         /// <summary>
@@ -65,27 +58,6 @@ namespace UnityEngine.Events
             foreach (UnityAction call in Calls())
             {
                 call();
-            }
-        }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call)
-        {
-            Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in Calls())
-            {
-                call(arg0);
             }
         }
     }

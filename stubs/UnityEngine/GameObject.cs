@@ -1,16 +1,9 @@
 // Stands in for the engine's GameObject: a named node holding components, active or not.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
-    }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -102,18 +95,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Adds the components named by RequireComponent first; a behaviour gets Awake at once
-        /// when the object is active (after the build while a scene is built).
+        /// A behaviour gets Awake at once when the object is active (after the build while a scene
+        /// is built).
         /// </summary>
         public Component AddComponent(Type componentType)
         {
-            foreach (RequireComponent required in componentType.GetCustomAttributes<RequireComponent>(true))
-            {
-                if (GetComponent(required.m_Type0) == null)
-                {
-                    AddComponent(required.m_Type0);
-                }
-            }
             Component component = Attach((Component)Activator.CreateInstance(componentType, true));
             if (component is MonoBehaviour behaviour)
             {
@@ -182,31 +168,6 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children)
             {
                 Collect(child.gameObject, includeInactive, found);
-            }
-        }
-
-        /// <summary>
-        /// Calls the method of that name on every behaviour of this object.
-        /// </summary>
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            foreach (Component component in components.ToArray())
-            {
-                if (!(component is MonoBehaviour behaviour))
-                {
-                    continue;
-                }
-                MethodInfo method = Engine.FindMethod(behaviour.GetType(), methodName, true);
-                if (method != null)
-                {
-                    received = true;
-                    Engine.Invoke(behaviour, method, method.GetParameters().Length == 0 ? null : new[] { value });
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
             }
         }
 

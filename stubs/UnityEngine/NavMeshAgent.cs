@@ -5,24 +5,9 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
 
-        public bool isStopped;
-
-        public Vector3 velocity;
-
         private Vector3 target;
 
         private bool hasPath;
-
-        public Vector3 destination
-        {
-            get { return target; }
-            set { SetDestination(value); }
-        }
-
-        public float remainingDistance
-        {
-            get { return hasPath ? Vector3.Distance(transform.position, target) : 0f; }
-        }
 
         public bool SetDestination(Vector3 target)
         {
@@ -31,14 +16,11 @@ namespace UnityEngine.AI
             return true;
         }
 
+        /// <summary>
+        /// The agent is never stopped here.
+        /// </summary>
         public void Resume()
         {
-            isStopped = false;
-        }
-
-        public void Stop()
-        {
-            isStopped = true;
         }
 
         /// <summary>
@@ -46,14 +28,10 @@ namespace UnityEngine.AI
         /// </summary>
         internal void Move(float deltaTime)
         {
-            if (!enabled || isStopped || !hasPath)
+            if (enabled && hasPath)
             {
-                velocity = Vector3.zero;
-                return;
+                transform.position = Vector3.MoveTowards(transform.position, target, speed * deltaTime);
             }
-            Vector3 from = transform.position;
-            transform.position = Vector3.MoveTowards(from, target, speed * deltaTime);
-            velocity = (transform.position - from) / deltaTime;
         }
     }
 }

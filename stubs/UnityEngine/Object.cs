@@ -6,10 +6,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int lastId;
-
-        private readonly int id = ++lastId;
-
         private string objectName = "";
 
         internal bool destroyed;
@@ -18,11 +14,6 @@ namespace UnityEngine
         {
             get { return objectName; }
             set { objectName = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return id;
         }
 
         public override string ToString()

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public static float deltaTime => Engine.Step;
 
-        public static float unscaledDeltaTime => Engine.Step;
-
         public static float time => (float)Engine.time;
     }
 
@@ -43,11 +41,6 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.WriteLine("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
@@ -76,11 +69,6 @@ namespace UnityEngine
                 return dataPath;
             }
             set { dataPath = value; }
-        }
-
-        public static void Quit()
-        {
-            Console.WriteLine("[application] quit");
         }
     }
 }

@@ -23,18 +23,6 @@ namespace UnityEngine
             set { localPosition = ReferenceEquals(parentTransform, null) ? value : value - parentTransform.position; }
         }
 
-        public Quaternion rotation
-        {
-            get { return localRotation; }
-            set { localRotation = value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Transform parent
         {
             get { return parentTransform; }
@@ -90,11 +78,6 @@ namespace UnityEngine
             return children.Find(child => child.name == name);
         }
 
-        public int GetSiblingIndex()
-        {
-            return ReferenceEquals(parentTransform, null) ? 0 : parentTransform.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (ReferenceEquals(parentTransform, null))
@@ -111,11 +94,6 @@ namespace UnityEngine
             SetSiblingIndex(0);
         }
 
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public IEnumerator GetEnumerator()
         {
             return children.ToArray().GetEnumerator();
@@ -125,11 +103,5 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
     }
 }

@@ -51,19 +51,6 @@ namespace UnityEngine.UI
             set { current = Mathf.Clamp(value, minValue, maxValue); }
         }
     }
-
-    public class Canvas : Behaviour
-    {
-    }
-
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1f;
-
-        public bool interactable = true;
-
-        public bool blocksRaycasts = true;
-    }
 }
 
 namespace UnityEngine.EventSystems
@@ -75,11 +62,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler
     {
         void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 
     public class EventSystem : Behaviour
