@@ -210,7 +210,9 @@ public static partial class SceneCatalog
         foreach (JObject entry in JArray.Parse(Resources.Load<TextAsset>("GuideData").text))
         {
             GuideLevelData data = ScriptableObject.CreateInstance<GuideLevelData>();
-            JsonUtility.FromJsonOverwrite(entry.ToString(), data);
+            Set(data, "_newObjects", entry["_newObjects"].ToObject<System.Collections.Generic.List<GuideLevelData.NewObject>>());
+            Set(data, "_upgradeObjects", entry["_upgradeObjects"].ToObject<System.Collections.Generic.List<GuideLevelData.UpgradeObject>>());
+            Set(data, "_tips", entry["_tips"].ToObject<System.Collections.Generic.List<string>>());
             if (entry["sprite"] != null)
             {
                 Set(data, "_sprite", Resources.Load<Sprite>((string)entry["sprite"]));

@@ -1,4 +1,5 @@
 using System.IO;
+using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
@@ -13,11 +14,11 @@ public class ProjectSettings : GlobalSingletonBehaviour<ProjectSettings>
 
     public override void DoAwake()
     {
-        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("ProjectSettings").text, this);
+        JsonConvert.PopulateObject(Resources.Load<TextAsset>("ProjectSettings").text, this);
         string path = Path.Combine(Application.persistentDataPath, "ProjectSettings.json");
         if (File.Exists(path))
         {
-            JsonUtility.FromJsonOverwrite(File.ReadAllText(path), this);
+            JsonConvert.PopulateObject(File.ReadAllText(path), this);
         }
     }
 }
