@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -103,21 +102,7 @@ public static partial class SceneCatalog
         Set(dog, "agent", dogAgent);
         Set(dog, "pointHome", Obj("DogHome", null, -500f, 0f, -300f).transform);
         Set(dog, "baseSpeed", 800f);
-        HelperPoint helperPoint = dogObject.AddComponent<HelperPoint>();
-        helperPoint.NameObject = "Dog1";
-        Set(helperPoint, "IsCanClick", false);
-    }
-
-    /// <summary>
-    /// The helper as the tutorials name it ("Dog1"): the arrow is put beside it; it is never
-    /// clicked.
-    /// </summary>
-    private class HelperPoint : InteractiveObject
-    {
-        protected override IEnumerator Processing()
-        {
-            yield break;
-        }
+        dogObject.AddComponent<ArrowTarget>();
     }
 
     /// <summary>

@@ -115,10 +115,10 @@ public abstract class TutorialSceneTest : SceneTest
     }
 
     /// <summary>
-    /// Every object of play (the helper's arrow point is never clicked).
+    /// Every object of play.
     /// </summary>
     protected static void AssertClickable(bool clickable)
     {
-        Assert.All(Object.FindObjectsOfType<InteractiveObject>(), o => Assert.True(o.name == "Dog1" || o.CanClick == clickable, o.name));
+        Assert.All(Object.FindObjectsOfType<InteractiveObject>(), o => Assert.True(o.CanClick == clickable, o.name));
     }
 }
