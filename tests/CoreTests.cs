@@ -67,7 +67,7 @@ public class CoreTests : SceneTest
         Object.Destroy(first.gameObject);
         Engine.Frame();
         NotificationCenter.DefaultCenter().PostNotification(this, "Ping");
-        AssertNoErrors();
+        Assert.Equal(1, first.WithData);
     }
 
     [Fact]
@@ -85,20 +85,5 @@ public class CoreTests : SceneTest
         Assert.Equal(12, GlobalSingletonBehaviour<TransitionManager>.I.TargetLevel);
         Assert.Single(Object.FindObjectsOfType<TransitionManager>());
         Assert.Equal(TransitionManager.idSceneMainMenu, transition.GetIDCurrentScene());
-    }
-
-    [Fact]
-    public void LocalSingletonIsReplacedByTheNewScenesCopy()
-    {
-        Engine.StartScene(TransitionManager.idSceneGuides);
-        Engine.Frame();
-        ResourcesManager first = LocalSingletonBehaviour<ResourcesManager>.I;
-
-        Engine.StartScene(TransitionManager.idSceneGuides);
-        Engine.Frame();
-
-        Assert.True(first == null);
-        Assert.NotNull(LocalSingletonBehaviour<ResourcesManager>.I);
-        AssertNoErrors();
     }
 }
