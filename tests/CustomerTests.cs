@@ -8,7 +8,7 @@ public class CustomerTests : ServiceTest
     [Fact]
     public void ClientIsSeatedGivenTheMenuServedPaysAndTheNextOneSits()
     {
-        Heard heard = Play(2);
+        Recorder heard = Play(2);
         Client first = CurrentLevel.Tables[0].Clients[0];
         Client next = CurrentLevel.Tables[0].Clients[1];
         ClientController seat = Seat("Client01");
@@ -68,7 +68,7 @@ public class CustomerTests : ServiceTest
     [Fact]
     public void PhotoZoneClientIsServedBySnapshot()
     {
-        Heard heard = Play(12);
+        Recorder heard = Play(12);
         ClientController seat = Seat("PhotoClient");
         WaitUntil(() => seat.isAppeared, 12f);
         Client client = seat.CurrentClient;
@@ -202,7 +202,7 @@ public class CustomerTests : ServiceTest
     [Fact]
     public void SeveralOrdersAreHandedOverAtOnceNoTipBelowMoodFiveAndTheHappyBonusSkipsItsSender()
     {
-        Heard heard = Play(2);
+        Recorder heard = Play(2);
         Client first = CurrentLevel.Tables[0].Clients[0];
         Client other = CurrentLevel.Tables[1].Clients[0];
         first.Orders.Add(new ClientOrder { ingredient = GameConst.GetIngredientWithValue(31) });

@@ -40,7 +40,7 @@ public class DogTests : ServiceTest
     [Fact]
     public void HelperTakesDroppedCoinsAndFreezesAnOrderedIcedJuice()
     {
-        Heard heard = Play(9);
+        Recorder heard = Play(9);
         WaitUntil(() => Seat("Client02").isAppeared, 5f);
         Order("Table01");
         Blend(2);

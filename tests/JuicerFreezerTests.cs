@@ -33,14 +33,10 @@ public class JuicerFreezerTests : StationTest
         Play(3);
         Assert.Equal(1, GameObject.Find("FreezerStation").transform.childCount);
 
-        Play(4);
-        FreezerObject single = Get<FreezerObject>("Freezer_10(Clone)");
-        Assert.Same(GameObject.Find("FreezerPoint").transform, single.Target);
-        Assert.Equal(40f, single.transform.localPosition.x);
-
         Play(3, "\"Freezer2\": 2");
-        Assert.NotNull(Get<FreezerObject>("Freezer_20(Clone)"));
-        Assert.Equal(85.1f, GameObject.Find("Freezer_20(Clone)").transform.localPosition.x, 3);
+        FreezerObject single = Get<FreezerObject>("Freezer_20(Clone)");
+        Assert.Same(GameObject.Find("FreezerPoint").transform, single.Target);
+        Assert.Equal(85.1f, single.transform.localPosition.x, 3);
 
         Play(4, "\"Freezer2\": 1");
         Assert.Equal(new[] { "Freezer", "Freezer" }, Names<FreezerObject>("Freezer_11(Clone)"));

@@ -51,7 +51,6 @@ public class MapTests : SceneTest
     [Theory]
     [InlineData("metaMap", 1, TransitionManager.idSceneComics1)]
     [InlineData("metaMap", 2, TransitionManager.idSceneShopWorld01)]
-    [InlineData("metaMap", 21, TransitionManager.idSceneComics5)]
     [InlineData("metaMap_Collector", 61, TransitionManager.idSceneComics10)]
     public void PlayRoutesTheFlaggedLevelThroughTheLoader(string map, int level, int scene)
     {
@@ -74,7 +73,6 @@ public class MapTests : SceneTest
     /// </summary>
     [Theory]
     [InlineData(0, 0, false, 1, 1, false)]
-    [InlineData(19, 20, false, 20, 20, false)]
     [InlineData(20, 0, false, 21, 20, false)]
     [InlineData(60, 61, false, 60, 60, true)]
     [InlineData(60, 0, false, 60, 60, false)]

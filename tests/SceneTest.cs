@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -79,6 +80,47 @@ public abstract class SceneTest : IDisposable
     protected void Save(string json)
     {
         File.WriteAllText(Path.Combine(SaveFolder, "default.json"), json);
+    }
+
+    /// <summary>
+    /// Records, in order, the posts of the names it listens to and the game time each came.
+    /// </summary>
+    protected class Recorder : MonoBehaviour
+    {
+        private readonly List<KeyValuePair<Notification, float>> heard = new List<KeyValuePair<Notification, float>>();
+
+        public static Recorder Listen(params string[] names)
+        {
+            Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
+            foreach (string name in names)
+            {
+                NotificationCenter.DefaultCenter().AddObserver(recorder, name);
+            }
+            return recorder;
+        }
+
+        /// <summary>
+        /// The names heard, with a text sent along after its name ("TurnOnObject Fruitbin3").
+        /// </summary>
+        public List<string> Seen => heard.ConvertAll(post => post.Key.data is string data ? post.Key.name + " " + data : post.Key.name);
+
+        public List<Notification> Of(string name) => heard.FindAll(post => post.Key.name == name).ConvertAll(post => post.Key);
+
+        public List<float> Times(string name) => heard.FindAll(post => post.Key.name == name).ConvertAll(post => post.Value);
+
+        private void Hear(Notification n) { heard.Add(new KeyValuePair<Notification, float>(n, Time.time)); }
+        private void OnLevelStart(Notification n) { Hear(n); }
+        private void OnTutorialEnd(Notification n) { Hear(n); }
+        private void TurnOnObject(Notification n) { Hear(n); }
+        private void OnOrderAppear(Notification n) { Hear(n); }
+        private void OnOrderCompleted(Notification n) { Hear(n); }
+        private void OnOrderCompletedClientReturn(Notification n) { Hear(n); }
+        private void TakeMoneyTask(Notification n) { Hear(n); }
+        private void SnapshotTask(Notification n) { Hear(n); }
+        private void AchievmentHandler(Notification n) { Hear(n); }
+        private void OnBarStartCooking(Notification n) { Hear(n); }
+        private void OnBarOrderComplete(Notification n) { Hear(n); }
+        private void FreezerEndWork(Notification n) { Hear(n); }
     }
 
     protected static void AssertNoErrors()

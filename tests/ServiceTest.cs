@@ -11,29 +11,6 @@ using Xunit;
 /// </summary>
 public abstract class ServiceTest : SceneTest, IDisposable
 {
-    protected class Heard : MonoBehaviour
-    {
-        public readonly List<Notification> All = new List<Notification>();
-
-        public static readonly string[] Names =
-        {
-            "OnOrderAppear", "OnOrderCompleted", "OnOrderCompletedClientReturn", "TakeMoneyTask",
-            "SnapshotTask", "AchievmentHandler"
-        };
-
-        private void OnOrderAppear(Notification n) { All.Add(n); }
-        private void OnOrderCompleted(Notification n) { All.Add(n); }
-        private void OnOrderCompletedClientReturn(Notification n) { All.Add(n); }
-        private void TakeMoneyTask(Notification n) { All.Add(n); }
-        private void SnapshotTask(Notification n) { All.Add(n); }
-        private void AchievmentHandler(Notification n) { All.Add(n); }
-
-        public List<Notification> Of(string name)
-        {
-            return All.FindAll(n => n.name == name);
-        }
-    }
-
     private readonly StringWriter output = new StringWriter();
     private readonly TextWriter console = Console.Out;
 
@@ -51,17 +28,12 @@ public abstract class ServiceTest : SceneTest, IDisposable
     /// <summary>
     /// Starts the level and skips the siren with its key, as a player may.
     /// </summary>
-    protected Heard Play(int level)
+    protected Recorder Play(int level)
     {
         StartLevel(level);
         Engine.PressKey(KeyCode.Z);
         Engine.Frame();
-        Heard heard = new GameObject("Heard").AddComponent<Heard>();
-        foreach (string name in Heard.Names)
-        {
-            NotificationCenter.DefaultCenter().AddObserver(heard, name);
-        }
-        return heard;
+        return Recorder.Listen("OnOrderAppear", "OnOrderCompleted", "OnOrderCompletedClientReturn", "TakeMoneyTask", "SnapshotTask", "AchievmentHandler");
     }
 
     protected static Level CurrentLevel

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -10,18 +9,7 @@ using Xunit;
 /// </summary>
 public abstract class StationTest : SceneTest
 {
-    protected readonly List<KeyValuePair<string, float>> Posts = new List<KeyValuePair<string, float>>();
-
-    private class Recorder : MonoBehaviour
-    {
-        public StationTest Test;
-
-        private void OnBarStartCooking() { Test.Posts.Add(new KeyValuePair<string, float>("OnBarStartCooking", Time.time)); }
-
-        private void OnBarOrderComplete() { Test.Posts.Add(new KeyValuePair<string, float>("OnBarOrderComplete", Time.time)); }
-
-        private void FreezerEndWork() { Test.Posts.Add(new KeyValuePair<string, float>("FreezerEndWork", Time.time)); }
-    }
+    private Recorder posts;
 
     /// <summary>
     /// Starts the level with the saved upgrades (JSON members, e.g. "\"Freezer2\": 1") merged
@@ -34,17 +22,12 @@ public abstract class StationTest : SceneTest
         Save("{ \"TutorialTurn\": true, \"Levels\": [ { \"Number\": " + level + ", \"Scores\": 0, \"Upgrades\": { " + upgrades + " } } ] }");
         StartLevel(level);
         Wait(0.2f);
-        Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
-        recorder.Test = this;
-        foreach (string name in new[] { "OnBarStartCooking", "OnBarOrderComplete", "FreezerEndWork" })
-        {
-            NotificationCenter.DefaultCenter().AddObserver(recorder, name);
-        }
+        posts = Recorder.Listen("OnBarStartCooking", "OnBarOrderComplete", "FreezerEndWork");
     }
 
     protected List<float> Times(string name)
     {
-        return Posts.FindAll(post => post.Key == name).ConvertAll(post => post.Value);
+        return posts.Times(name);
     }
 
     protected static T Get<T>(string name) where T : Component

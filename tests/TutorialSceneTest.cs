@@ -1,36 +1,12 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Helpers of the tutorial and shop tests: the hint panel, the arrow, the loop's switches and a
-/// listener that records the notifications a run posts.
+/// Helpers of the tutorial and shop tests: the hint panel, the arrow and the loop's switches.
 /// </summary>
 public abstract class TutorialSceneTest : SceneTest
 {
-    /// <summary>
-    /// Records, in order, the posts of the names it listens to ("TurnOnObject Fruitbin3").
-    /// </summary>
-    protected class Recorder : MonoBehaviour
-    {
-        public readonly List<string> Seen = new List<string>();
-
-        public static Recorder Listen(params string[] names)
-        {
-            Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
-            foreach (string name in names)
-            {
-                NotificationCenter.DefaultCenter().AddObserver(recorder, name);
-            }
-            return recorder;
-        }
-
-        private void OnLevelStart() { Seen.Add("OnLevelStart"); }
-        private void OnTutorialEnd() { Seen.Add("OnTutorialEnd"); }
-        private void TurnOnObject(Notification n) { Seen.Add("TurnOnObject " + n.data); }
-    }
-
     /// <summary>
     /// StartLevel, then the first hints' frames; StartShop, then the frame the shop starts in.
     /// </summary>

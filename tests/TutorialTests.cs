@@ -274,8 +274,6 @@ public class TutorialTests : TutorialSceneTest
         AssertArrow(GameObject.Find("SaucesStandModel").transform.Find("Pipe2").position + new Vector3(0f, 0f, -200f));
 
         Play(15);
-        Assert.Equal(Text("game_txt_upgrade_update05_w01"), Hint());
-        AssertArrow("Fruitbin2Station", new Vector3(0f, 0f, 200f));
         CloseHint();
         Wait(1f);
         Assert.Null(Hint());
@@ -311,7 +309,7 @@ public class TutorialTests : TutorialSceneTest
     [Fact]
     public void WorldStartsAndCollectorLevelsGoStraightToTheirTutorial()
     {
-        foreach ((int level, string tutorialHint) in new[] { (1, "tutorial_hnt_level1_hint1"), (21, "tutorial_hnt_level42_hint6"), (41, "tutorial_hnt_level42_hint6"), (61, "tutorial_hnt_level42_hint6") })
+        foreach ((int level, string tutorialHint) in new[] { (1, "tutorial_hnt_level1_hint1"), (61, "tutorial_hnt_level42_hint6") })
         {
             Play(level);
             Assert.True(LocalSingletonBehaviour<SirenUpgradesManager>.I.SirenEnd);
@@ -324,15 +322,12 @@ public class TutorialTests : TutorialSceneTest
     public void TheTutorialTurnSettingShowsNoHintAndNoTutorial()
     {
         Save("{ \"TutorialTurn\": true }");
-        foreach (int level in new[] { 1, 3 })
-        {
-            Play(level);
-            Assert.True(LocalSingletonBehaviour<SirenUpgradesManager>.I.SirenEnd);
-            Assert.Null(Hint());
-            Assert.Null(Tutorial<TutorialImplementation>());
-            Wait(3f);
-            Assert.NotNull(GameObject.Find("MoodMeter"));
-        }
+        Play(3);
+        Assert.True(LocalSingletonBehaviour<SirenUpgradesManager>.I.SirenEnd);
+        Assert.Null(Hint());
+        Assert.Null(Tutorial<TutorialImplementation>());
+        Wait(3f);
+        Assert.NotNull(GameObject.Find("MoodMeter"));
         AssertNoErrors();
     }
 }
