@@ -193,6 +193,7 @@ public static partial class SceneCatalog
 
         UIManagerGame ui = managers.AddComponent<UIManagerGame>();
         GameObject panel = UI("PanelHint", canvas.transform);
+        ((RectTransform)panel.transform).sizeDelta = new Vector2(400f, 200f);
         Set(ui, "panelHint", panel);
         Set(ui, "hintText", Label("HintText", panel.transform));
         Set(ui, "hintCloseButton", Button("HintClose", panel.transform, ui.ClosePanelHint));

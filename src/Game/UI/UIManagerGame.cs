@@ -70,9 +70,13 @@ public class UIManagerGame : LocalSingletonBehaviour<UIManagerGame>
         }
     }
 
+    /// <summary>
+    /// The panel's width and height, laid on the floor's x and z.
+    /// </summary>
     public Vector3 GetSizePanelHint()
     {
-        return new Vector3(400, 0, 200);
+        Vector2 size = ((RectTransform)panelHint.transform).sizeDelta;
+        return new Vector3(size.x, 0, size.y);
     }
 
     private void Update()
