@@ -240,7 +240,7 @@ public class CustomerTests : ServiceTest
     [Fact]
     public void LevelPlayedToItsLastCoinSavesItsMoneyAndTheMapOpensTheNextLevel()
     {
-        Heard heard = Play(1);
+        Recorder heard = Play(1);
         Wait(7.5f);
         Click("HintClose");
         WaitUntil(() => Seat("Client01").isAppeared && Seat("Client02").isAppeared, 10f);
