@@ -78,7 +78,7 @@ public class JohnController : CookingObject, INotificationCallback
 			NotificationCenter.DefaultCenter().PostNotification(this, "RemoveFromInventory", required);
 			// Assembly time is read using the lowercased sprite id of the result ingredient.
 			timeCooking = Convert.ToSingle(GlobalSingletonBehaviour<ConfigsData>.I.GetIngredientPropertieValue(GameConst.GetIngredientWithValue(required.Value + addedValue).SpriteId.ToLower(), "TimeAssemble"));
-			order = new BarOrder(GameConst.GetIngredientWithValue(required.Value + addedValue), timeCooking, this, OrderType.Dessert);
+			order = new BarOrder(required + added, timeCooking, this, OrderType.Dessert);
 			NotificationCenter.DefaultCenter().PostNotification(this, "OnBarOrder", order);
 			_dessertIndicatorCount++;
 			CleanPointer();
