@@ -132,6 +132,9 @@ public class BlenderObject : CookingObject, INotificationCallback
 
 	private IEnumerator Working()
 	{
+		// Busy from the start, so a click during the arrive animation starts no second run.
+		IsWorking = true;
+		currentIngredient = required + added;
 		yield return new WaitForEndOfFrame();
 		// Waits for the arrive animation to finish before starting work. The end-of-frame yield
 		// lets the animator enter that state first.
@@ -141,9 +144,7 @@ public class BlenderObject : CookingObject, INotificationCallback
 		}
 		anim.SetBool("IsArrive", false);
 
-		IsWorking = true;
 		SingletonGlobal<AudioManager>.Instance.PlaySound(LocalSingletonBehaviour<ResourcesManager>.I.GetSfx("fruit_blender_work"),AudioManager.TypesAudioSource.Sfx, false);
-		currentIngredient = required + added;
 		NotificationCenter.DefaultCenter().PostNotification(this, "RemoveFromInventory", required);
 
 		progressBar.gameObject.SetActive(true);

@@ -186,15 +186,14 @@ public class FreezerObject : CookingObject, INotificationCallback
 	private IEnumerator RobotWorking()
 	{
 		Debug.Log("freezerWorking");
+		// Set before the arrive animation, so a tap during it starts no second run.
+		isWorking = true;
 		yield return new WaitForEndOfFrame();
 		while (anim.GetCurrentAnimatorStateInfo(0).IsName("IsArrive"))
 		{
 			yield return null;
 		}
 		anim.SetBool("IsArrive", false);
-		// isWorking is only set after the arrive animation, so a second tap during that wait can
-		// start another run.
-		isWorking = true;
 		// The result is the required ingredient combined with the added value.
 		currentIngredient = required + added;
 		SingletonGlobal<AudioManager>.Instance.PlaySound(LocalSingletonBehaviour<ResourcesManager>.I.GetSfx("fridge_work"), AudioManager.TypesAudioSource.Sfx, false);
@@ -232,13 +231,13 @@ public class FreezerObject : CookingObject, INotificationCallback
     private IEnumerator Working()
 	{
 		Debug.Log("freezerWorking");
+		isWorking = true;
 		yield return new WaitForEndOfFrame();
 		while (anim.GetCurrentAnimatorStateInfo(0).IsName("IsArrive"))
 		{
 			yield return null;
 		}
 		anim.SetBool("IsArrive", false);
-		isWorking = true;
 		currentIngredient = required + added;
 		SingletonGlobal<AudioManager>.Instance.PlaySound(LocalSingletonBehaviour<ResourcesManager>.I.GetSfx("fridge_work"), AudioManager.TypesAudioSource.Sfx, false);
 		// Unlike the robot path, the input is taken from the inventory here.

@@ -115,10 +115,18 @@ public class DogTests : ServiceTest
         Assert.Contains("005_Juice02", Carried);
         Assert.True(Distance(Dog, Engine.Find("FreezerStation").transform) < 200f);
 
+        Blend(1);
+        Click(TrayWith(11).name);
+        Click("Freezer_10(Clone)");
+        // A tap while the helper's juice arrives starts no second run.
+        WaitUntil(() => Freezer.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("IsArrive"), 5f);
         Click("Freezer_10(Clone)");
         WaitUntil(() => Freezer.IsWorking, 3f);
         Assert.DoesNotContain("sprite", Carried);
         Assert.Contains("image 009_juice03_ice", Look("Inventory"));
+        WaitUntil(() => !Freezer.IsWorking, 5f);
+        Assert.Contains("Item sprite 008_juice02_ice", Look("Freezer_10(Clone)"));
+        Assert.Contains("image 004_Juice01", Look("Inventory"));
         AssertNoErrors();
     }
 

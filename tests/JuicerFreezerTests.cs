@@ -52,9 +52,9 @@ public class JuicerFreezerTests : StationTest
         Click("Fruitbin1");
         WaitUntil(() => InInventory("001_Fruit01") == 1);
         Click("Blender01");
-        WaitUntil(() => blender.IsWorking);
+        WaitUntil(() => InInventory("001_Fruit01") == 0);
         float start = Time.time;
-        Assert.Equal(0, InInventory("001_Fruit01"));
+        Assert.True(blender.IsWorking);
         Slider bar = GameObject.Find("BlenderProgressBar(Clone)").GetComponent<Slider>();
         Wait(1.5f);
         Assert.Equal(0.5f, bar.value, 1);
@@ -136,9 +136,9 @@ public class JuicerFreezerTests : StationTest
         WaitUntil(() => InInventory("004_Juice01") == 1);
 
         Click("Freezer1");
-        WaitUntil(() => first.IsWorking);
+        WaitUntil(() => InInventory("004_Juice01") == 0);
         float start = Time.time;
-        Assert.Equal(0, InInventory("004_Juice01"));
+        Assert.True(first.IsWorking);
         Assert.Same(second, freezers.GetFreeFreezer());
         SpriteProgressBarController bar = Object.FindObjectOfType<SpriteProgressBarController>();
         Assert.Equal("007_juice01_ice", bar.transform.GetChild(0).GetComponent<Image>().sprite.name);
