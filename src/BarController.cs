@@ -145,9 +145,8 @@ public class BarController : ObjectController, IUpgradeObject
 				SetTraies(upgradeValue.Value);
 				break;
 			case "Bar1Speed":
-				// Here the raw upgrade value is used directly as the multiplier, unlike Init,
-				// which looks the value up in the config.
-				SetTimeMultiplier(upgradeValue.Value);
+				// The level is looked up in the config, as Init does.
+				SetTimeMultiplier(Convert.ToSingle(GlobalSingletonBehaviour<ConfigsData>.I.GetObjectPropertieValue(string.Format("Bar1Speed_{0}", upgradeValue.Value), "TimeMultiplier")));
 				break;
 		}
 	}
@@ -227,7 +226,7 @@ public class BarController : ObjectController, IUpgradeObject
                 if (currentCookingOrder.OrderType == OrderType.Dessert)
                 {
                     _dessertEffect.SetActive(true);
-                } else {
+                } else if (_grillEffect != null) {
                     _grillEffect.SetActive(true);
                 }
 
@@ -277,7 +276,7 @@ public class BarController : ObjectController, IUpgradeObject
                     progressBar.value = deltaTime / timeCooking;
                     yield return null;
                 }
-                if (!AnyPlaceIsFree() && orderQueue.Count >= 0)
+                if (!AnyPlaceIsFree() && orderQueue.Count == 0)
                 {
                     NotificationCenter.DefaultCenter().PostNotification(this, "OnOrdersQueueEmpty");
                 }

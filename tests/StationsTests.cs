@@ -106,6 +106,9 @@ public class StationsTests : StationTest
     public void PlateOrdersCookOneAtATimeOntoTheFirstFreeActiveTrayAndWaitWhileTheTraysAreFull()
     {
         Play(2, "\"Bar1Speed\": 2");
+        // A bar may leave its grill effect to the pool.
+        SceneKit.Set(Object.FindObjectOfType<BarController>(), "_grillEffect", null);
+        SceneKit.Set(Object.FindObjectOfType<BarController>(), "_needGrillEffect", true);
         BarPlate plate = Get<BarPlate>("Plate01");
         Slider bar = Engine.Find("BarProgress").GetComponent<Slider>();
         Click("Plate01");
