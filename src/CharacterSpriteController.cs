@@ -105,9 +105,12 @@ public class CharacterSpriteController : MonoBehaviour
     {
         if (!doAnything)
         {
-            // When x is zero, such as moving straight along z or standing still, the sprite faces
-            // left.
-            transform.localScale = dir.x > 0 ? rightScale : leftScale;
+            // When x is zero, such as moving straight along z or standing still, the sprite keeps
+            // its facing.
+            if (dir.x != 0)
+            {
+                transform.localScale = dir.x > 0 ? rightScale : leftScale;
+            }
 
             if (dir.magnitude > 0)
             {

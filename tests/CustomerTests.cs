@@ -135,6 +135,7 @@ public class CustomerTests : ServiceTest
             Assert.Equal(waiter.position.z > juicer ? before - 1 : before, renderer.sortingOrder);
             Wait(0.5f);
             Assert.False(animator.GetBool("Run"));
+            Assert.Equal(side, sprite.transform.localScale.x);
         }
         Assert.Equal(2, changes);
         AssertNoErrors();
