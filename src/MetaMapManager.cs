@@ -338,14 +338,15 @@ public class MetaMapManager : LocalSingletonBehaviour<MetaMapManager>
     }
 
     /// <summary>
-    /// Linear search by level number. Returns null when the level has no saved dump.
+    /// Linear search by level number, passing over missing entries. Returns null when the level
+    /// has no saved dump.
     /// </summary>
     private DumpLevel GetDump(int numberLevel, DumpLevel[] dumps)
     {
         int levelCount = dumps.Length;
         for (int i = 0; i < levelCount; i++)
         {
-            if (dumps[i].Number.Equals(numberLevel))
+            if (dumps[i] != null && dumps[i].Number.Equals(numberLevel))
             {
                 return dumps[i];
             }

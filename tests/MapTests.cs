@@ -33,7 +33,8 @@ public class MapTests : SceneTest
     [Fact]
     public void MapOpensPlayedLevelsAndFlagsTheFirstUnpassed()
     {
-        Save(SaveFiles.Levels(5, 6));
+        // A missing entry in the hand-written save is passed over.
+        Save(SaveFiles.Levels(5, 6).Replace("[", "[ null,"));
         OpenMap("metaMap");
 
         Assert.True(IsOpen(6));

@@ -74,7 +74,7 @@ public class UserData : GlobalSingletonBehaviour<UserData>
     {
         Load();
         JToken levels = save["Levels"];
-        loadedDumps = levels == null ? new DumpLevel[0] : levels.ToObject<List<DumpLevel>>().OrderBy(dump => dump.Number).ToArray();
+        loadedDumps = levels == null ? new DumpLevel[0] : levels.ToObject<List<DumpLevel>>().Where(dump => dump != null).OrderBy(dump => dump.Number).ToArray();
     }
 
     /// <summary>
