@@ -57,7 +57,7 @@ public class TutorialImplementationShop : TutorialImplementation
     IEnumerator WaitOpen()
     {
         // The AcceptBuy hint only appears once the previous hint has finished closing.
-        while (LocalSingletonBehaviour<RENDATIA.RENDATIA_WindowManager>.I.IsOpenOrOpening("PanelHint"))
+        while (LocalSingletonBehaviour<RENDATIA.RENDATIA_WindowManager>.I.IsOpenOrOpening("PanelHint") || LocalSingletonBehaviour<RENDATIA.RENDATIA_WindowManager>.I.IsClosing("PanelHint"))
         {
             yield return null;
         }

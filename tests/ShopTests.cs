@@ -35,7 +35,10 @@ public class ShopTests : TutorialSceneTest
 
         Wait(0.5f);
         Post("OnPanelBuyOpen");
-        Wait(0.5f);
+        // The buy hint waits until the last one has closed.
+        Wait(0.1f);
+        Assert.Equal(Text("tutorial_hnt_shop_hint2"), Hint());
+        Wait(0.7f);
         AssertArrow("AcceptBuy", new Vector3(-300f, 0f, 0f));
         Assert.Equal(Text("tutorial_hnt_shop_hint3"), Hint());
 
