@@ -353,6 +353,7 @@ public class DogController : MonoBehaviour, IUpgradeObject
         NotificationCenter.DefaultCenter().AddObserver(this, "OnTrayClear");
         NotificationCenter.DefaultCenter().AddObserver(this, "OrderShowed");
         NotificationCenter.DefaultCenter().AddObserver(this, "SetActiveAllObjects");
+        NotificationCenter.DefaultCenter().AddObserver(this, "OnArtifactBought");
 
         // The helper disables itself when the upgrade value is 0, meaning the helper has not been
         // bought.

@@ -126,10 +126,10 @@ public class TutorialImplementation04 : TutorialImplementation
         countRemovedFromInventory++;
         if (countRemovedFromInventory.Equals(1))
         {
-            // Blender04 is not locked here, unlike Blender01 to Blender03.
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOffObject", "Blender01");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOffObject", "Blender02");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOffObject", "Blender03");
+            NotificationCenter.DefaultCenter().PostNotification(this, "TurnOffObject", "Blender04");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray01");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray02");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray03");
@@ -156,8 +156,7 @@ public class TutorialImplementation04 : TutorialImplementation
     }
 
     /// <summary>
-    /// FreezerEndWork is never stopped, so each later post unlocks the freezer, moves the arrow and
-    /// shows the hint again.
+    /// Stopped after one call, so a later freezer run shows the hint no more.
     /// </summary>
     private void FreezerEndWork(Notification notification)
     {
@@ -167,6 +166,7 @@ public class TutorialImplementation04 : TutorialImplementation
         LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level4_hint6"),
               true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0, 0), SidesTutorialArrow.Right), false, false, 1);
         StartObserve("OnOrderCompleted");
+        StopObserve("FreezerEndWork");
     }
 
     private void OnOrderCompleted(Notification notification)
