@@ -50,7 +50,8 @@ public class TutorialImplementation21 : TutorialImplementation
 
     /// <summary>
     /// Each arriving client freezes the timer, order flow and leaving, so the player cannot fail
-    /// while a step is shown; only a completed order reopens them.
+    /// while a step is shown; a completed order reopens the timer and order flow, and leaving
+    /// waits for StopTutorial.
     /// </summary>
     void OnClientAppear(Notification notification)
     {

@@ -44,8 +44,8 @@ public class TutorialImplementation41 : TutorialImplementation
     }
 
     /// <summary>
-    /// Each arriving client freezes the timer, order flow and leaving; only a completed order
-    /// reopens them.
+    /// Each arriving client freezes the timer, order flow and leaving; a completed order reopens
+    /// the timer and order flow, and leaving waits for StopTutorial.
     /// </summary>
     void OnClientAppear(Notification notification)
     {

@@ -166,7 +166,8 @@ public class TutorialImplementation64 : TutorialImplementation {
 		NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "BarTray01");
 		SendEventRotateArrow (cacheTwoFood.NameObject, 150.0f, SidesTutorialArrow.Right);
 		LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level21_hint13"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(0.0f, 0.0f, LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().z), SidesTutorialArrow.Top), false, false);
-		// The third client becomes clickable only once the dessert is complete.
+		// The third client, switched off with everything when its hint closed, becomes clickable
+		// again once the dessert is complete.
 		cacheTwoFood.CanClick = true;
 	}
 

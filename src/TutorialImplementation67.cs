@@ -50,8 +50,8 @@ public class TutorialImplementation67 : TutorialImplementation
 
     private void OnClientAppear(Notification notification)
     {
-        // Every arriving client freezes the timer, order flow and leaving until
-        // OnOrderCompletedClientReturn unlocks them again.
+        // Every arriving client freezes the timer, order flow and leaving;
+        // OnOrderCompletedClientReturn unlocks the timer and order flow again, StopTutorial leaving.
         LocalSingletonBehaviour<LevelLoopManager>.I.TimerIsUnlock = false;
         LocalSingletonBehaviour<LevelLoopManager>.I.OrderIsOpen = false;
         LocalSingletonBehaviour<LevelLoopManager>.I.CanClientLeave = false;
