@@ -349,18 +349,17 @@ public class TransitionManager : GlobalSingletonBehaviour<TransitionManager>
 
     public bool CurrentSceneIsGame()
     {
-        // Build indices 4, 6 and 8 are the three main game worlds.
-        if (GetIDCurrentScene().Equals(4))
+        if (GetIDCurrentScene().Equals(idSceneGameWorld01))
         {
             return true;
         }
 
-        if (GetIDCurrentScene().Equals(6))
+        if (GetIDCurrentScene().Equals(idSceneGameWorld02))
         {
             return true;
         }
 
-        if (GetIDCurrentScene().Equals(8))
+        if (GetIDCurrentScene().Equals(idSceneGameWorld03))
         {
             return true;
         }
