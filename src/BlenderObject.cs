@@ -86,7 +86,7 @@ public class BlenderObject : CookingObject, INotificationCallback
 		progressBar.transform.SetSiblingIndex(0);
 		progressBar.transform.localPosition = new Vector3(progressBar.transform.localPosition.x, progressBar.transform.localPosition.y, 1f);
 		progressBar.transform.localRotation = Quaternion.identity;
-		progressBar.transform.localScale = new Vector3(1, 1, 1);
+		progressBar.transform.localScale = Vector3.one;
 		progressBar.gameObject.SetActive(false);
 
 		workDuration = System.Convert.ToSingle(GlobalSingletonBehaviour<ConfigsData>.I.GetObjectPropertieValue(string.Format("JuicerBlenders_{0}", upgradeValue), "WorkDuration"));

@@ -147,7 +147,7 @@ public class FreezerController : ObjectController, IUpgradeObject
                        UnityEngine.Object.Instantiate(LocalSingletonBehaviour<ResourcesManager>.I.GetObject(GlobalSingletonBehaviour<TransitionManager>.I.GetCurrentSceneWorldName(), nameObject, prefabName));
 			obj.transform.SetParent(base.transform);
 			obj.transform.localRotation = Quaternion.Euler(Vector3.zero);
-			obj.transform.localScale = new Vector3(1f, 1f, 1f);
+			obj.transform.localScale = Vector3.one;
 			// The fallback positions differ for one and two freezers; an assigned _freezerPoint
 			// overrides both.
 			if (IsDoubleFreezer())

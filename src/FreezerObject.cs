@@ -74,7 +74,7 @@ public class FreezerObject : CookingObject, INotificationCallback
         progressBar.transform.SetSiblingIndex(0);
         progressBar.transform.localPosition = new Vector3(progressBar.transform.localPosition.x, progressBar.transform.localPosition.y, 1f);
         progressBar.transform.localRotation = Quaternion.identity;
-        progressBar.transform.localScale = new Vector3(1f, 1f, 1f);
+        progressBar.transform.localScale = Vector3.one;
         image = progressBar.transform.GetChild(0).GetComponent<Image>();
 		progressBar.gameObject.SetActive(false);
 		// Duration is always read from the Freezer1 config key, even for a unit on the second
