@@ -310,8 +310,8 @@ public abstract class ClientController : RootObject
             completeOrders.Clear();
         }
         SingletonGlobal<AudioManager>.Instance.PlaySound(LocalSingletonBehaviour<ResourcesManager>.I.GetSfx("customer_exit_happy"),AudioManager.TypesAudioSource.Sfx);
-        NotificationCenter.DefaultCenter().PostNotification(this, "AchievmentHandler", (object) achievmentInfo);
-        NotificationCenter.DefaultCenter().PostNotification(this, "ServeCustomersTask", (object)1);
+        NotificationCenter.DefaultCenter().PostNotification(this, "AchievmentHandler", achievmentInfo);
+        NotificationCenter.DefaultCenter().PostNotification(this, "ServeCustomersTask", 1);
         bubble.Clean();
         ClearSpriteRenderer();
         IsReserved = false;
