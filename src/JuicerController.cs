@@ -105,50 +105,50 @@ public class JuicerController : ObjectController, IUpgradeObject {
         juicerObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
         juicerObject.transform.localScale    = Vector3.one;
 
-        int count1 = juicerObject.transform.childCount;
-        int count2 = 0;
-        int count3 = 0;
+        int partCount = juicerObject.transform.childCount;
+        int trayCount = 0;
+        int blenderCount = 0;
 
-        Transform child2 = null;
-        Transform child3 = null;
-        Transform child4 = null;
+        Transform part = null;
+        Transform tray = null;
+        Transform blender = null;
 
-        for(int i = 0; i < count1; i++) {
-            child2 = juicerObject.transform.GetChild(i);
+        for(int i = 0; i < partCount; i++) {
+            part = juicerObject.transform.GetChild(i);
 
-            if(child2.name.Equals("Blenders")) {
-                count3 = child2.childCount;
+            if(part.name.Equals("Blenders")) {
+                blenderCount = part.childCount;
 
-                for(int j = 0; j < count3; j++) {
-                    child4 = child2.GetChild(j);
+                for(int j = 0; j < blenderCount; j++) {
+                    blender = part.GetChild(j);
 
                     if(initParts) {
                         // Blender j takes pointsProgressBar[j], so that array needs at least as
                         // many entries as the prefab has blenders.
-                        child4.GetComponent<BlenderObject>().Init(pointsProgressBar[j]);
+                        blender.GetComponent<BlenderObject>().Init(pointsProgressBar[j]);
                     }
 
-                    child4.GetComponent<BlenderObject>().JuicerController    = this;
-                    child4.GetComponent<BlenderObject>().NameObject          = string.Format("Blender{0:00}", (j + 1));
+                    blender.GetComponent<BlenderObject>().JuicerController    = this;
+                    blender.GetComponent<BlenderObject>().NameObject          = string.Format("Blender{0:00}", (j + 1));
                     // Each later blender gets a lower z (-1, -2, ...), fixing their draw and hit
                     // order.
-                    child4.localPosition = new Vector3(child4.localPosition.x, child4.localPosition.y, -j - 1.0f);
-                    blenders.Add(child4.GetComponent<BlenderObject>());
+                    blender.localPosition = new Vector3(blender.localPosition.x, blender.localPosition.y, -j - 1.0f);
+                    blenders.Add(blender.GetComponent<BlenderObject>());
                 }
             }
 
-            if(child2.name.Equals("Trays")) {
-                count2 = child2.childCount;
+            if(part.name.Equals("Trays")) {
+                trayCount = part.childCount;
 
-                for(int j = 0; j < count2; j++) {
-                    child3 = child2.GetChild(j);
+                for(int j = 0; j < trayCount; j++) {
+                    tray = part.GetChild(j);
 
-                    if(child3.GetComponent<TrayObject>()) {
-                        child3.GetComponent<TrayObject>().NameObject = string.Format("JuicerTray{0:00}", (j + 1));
-                        child3.GetComponent<TrayObject>().zOffset = 0;
-                        child3.GetComponent<TrayObject>().Sort();
+                    if(tray.GetComponent<TrayObject>()) {
+                        tray.GetComponent<TrayObject>().NameObject = string.Format("JuicerTray{0:00}", (j + 1));
+                        tray.GetComponent<TrayObject>().zOffset = 0;
+                        tray.GetComponent<TrayObject>().Sort();
 
-                        Traies.Add(child3.GetComponent<TrayObject>());
+                        Traies.Add(tray.GetComponent<TrayObject>());
                     }
                 }
             }
