@@ -30,8 +30,7 @@ public class FreezerController : ObjectController, IUpgradeObject
 		var count = freezers.Count;
         for (var i = 0; i < count; i++)
         {
-            FreezerObject freezerObject = freezers[i];
-            freezerObject.CleanAllPointers();
+            freezers[i].CleanAllPointers();
         }
 	}
 
@@ -56,8 +55,7 @@ public class FreezerController : ObjectController, IUpgradeObject
 	{
 		// With both upgrade levels at zero the station is never upgradeable, whatever the config
 		// says.
-		int num = GetSumUpgrade();
-		if (num > 0)
+		if (GetSumUpgrade() > 0)
 		{
 			return Convert.ToBoolean(GlobalSingletonBehaviour<ConfigsData>.I.GetObjectPropertieValue(fullkeyupgrade, "CanUpgradeNext"));
 		}
@@ -66,12 +64,12 @@ public class FreezerController : ObjectController, IUpgradeObject
 
 	public override int GetSumUpgrade()
 	{
-		var num = 0;
+		var sum = 0;
 		foreach (var key in upgrades.Keys)
 		{
-			num += upgrades[key];
+			sum += upgrades[key];
 		}
-		return num;
+		return sum;
 	}
 
 	private bool IsDoubleFreezer()
@@ -93,16 +91,16 @@ public class FreezerController : ObjectController, IUpgradeObject
 	{
 		// Clearing first keeps the Add calls below from throwing on a repeated Init.
 		upgrades.Clear();
-		var upgradeValueUpgradeWithName = LocalSingletonBehaviour<UpgradesManager>.I.GetValueUpgradeWithName("Freezer1");
-		var upgradeValueUpgradeWithName2 = LocalSingletonBehaviour<UpgradesManager>.I.GetValueUpgradeWithName("Freezer2");
+		var freezer1Value = LocalSingletonBehaviour<UpgradesManager>.I.GetValueUpgradeWithName("Freezer1");
+		var freezer2Value = LocalSingletonBehaviour<UpgradesManager>.I.GetValueUpgradeWithName("Freezer2");
         // The collector world always shows both freezers at level 2, ignoring saved upgrades.
         if (GlobalSingletonBehaviour<TransitionManager>.I.IsCollectorWorld())
         {
-            upgradeValueUpgradeWithName = 2;
-            upgradeValueUpgradeWithName2 = 2;
+            freezer1Value = 2;
+            freezer2Value = 2;
         }
-		upgrades.Add("Freezer1", upgradeValueUpgradeWithName);
-		upgrades.Add("Freezer2", upgradeValueUpgradeWithName2);
+		upgrades.Add("Freezer1", freezer1Value);
+		upgrades.Add("Freezer2", freezer2Value);
 		// Prefab name is nameObject plus the upgrade key, e.g. "Freezer_21"; with both levels zero
 		// the key is null and the name ends in "_".
 		InstancePrefab(string.Format("{0}_{1}", nameObject, GetUpgradeKey()), true);
@@ -133,8 +131,7 @@ public class FreezerController : ObjectController, IUpgradeObject
 			var count = freezers.Count;
 			for (var i = 0; i < count; i++)
 			{
-				FreezerObject freezerObject = freezers[i];
-				freezerObject.DestroyProgressBar();
+				freezers[i].DestroyProgressBar();
 			}
 		}
 		freezers.Clear();
@@ -186,11 +183,11 @@ public class FreezerController : ObjectController, IUpgradeObject
 				var childCount = obj.transform.childCount;
 				for (var i = 0; i < childCount; i++)
 				{
-					GameObject gameObject = obj.transform.GetChild(i).gameObject;
-					if (gameObject.GetComponent<FreezerObject>())
+					GameObject unit = obj.transform.GetChild(i).gameObject;
+					if (unit.GetComponent<FreezerObject>())
 					{
-						gameObject.GetComponent<FreezerObject>().Init();
-						freezers.Add(gameObject.GetComponent<FreezerObject>());
+						unit.GetComponent<FreezerObject>().Init();
+						freezers.Add(unit.GetComponent<FreezerObject>());
 					}
 				}
 			}
@@ -204,10 +201,10 @@ public class FreezerController : ObjectController, IUpgradeObject
 	public void PreviewInit()
 	{
 		upgrades.Clear();
-		int upgradeValueUpgradeWithName = LocalSingletonBehaviour<UpgradesManager>.I.GetValueUpgradeWithName("Freezer1");
-		int upgradeValueUpgradeWithName2 = LocalSingletonBehaviour<UpgradesManager>.I.GetValueUpgradeWithName("Freezer2");
-		upgrades.Add("Freezer1", upgradeValueUpgradeWithName);
-		upgrades.Add("Freezer2", upgradeValueUpgradeWithName2);
+		int freezer1Value = LocalSingletonBehaviour<UpgradesManager>.I.GetValueUpgradeWithName("Freezer1");
+		int freezer2Value = LocalSingletonBehaviour<UpgradesManager>.I.GetValueUpgradeWithName("Freezer2");
+		upgrades.Add("Freezer1", freezer1Value);
+		upgrades.Add("Freezer2", freezer2Value);
 		InstancePrefab(string.Format("{0}_{1}", nameObject, GetUpgradeKey()), false);
 	}
 
