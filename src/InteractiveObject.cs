@@ -109,10 +109,10 @@ public abstract class InteractiveObject : RootObject, IPointerDownHandler, IEven
 	/// </summary>
 	private void AddPointer()
 	{
-		Transform transform = LocalSingletonBehaviour<ObjectPool>.I.GetItem(0).transform;
+		Transform newPointer = LocalSingletonBehaviour<ObjectPool>.I.GetItem(0).transform;
 		if (pointers.Count == 0)
 		{
-			transform.transform.position = base.transform.position + pointerVericalOffset;
+			newPointer.position = transform.position + pointerVericalOffset;
 		}
         else
         {
@@ -120,11 +120,10 @@ public abstract class InteractiveObject : RootObject, IPointerDownHandler, IEven
             {
                 pointer.position -= pointerHorizontalOffset / 2f;
             }
-            transform.transform.position = pointers[pointers.Count - 1].position + pointerHorizontalOffset;
-            var pointerSpriteRenderer = transform.GetComponent<SpriteRenderer>();
-            pointerSpriteRenderer.sortingOrder++;
+            newPointer.position = pointers[pointers.Count - 1].position + pointerHorizontalOffset;
+            newPointer.GetComponent<SpriteRenderer>().sortingOrder++;
         }
-		pointers.Add(transform);
+		pointers.Add(newPointer);
 	}
 
 	/// <summary>
