@@ -14,7 +14,7 @@ public class CharacterSpriteController : MonoBehaviour
     [SerializeField] private float zOffset;
     [SerializeField] private GameObject pivotSort;
 
-    private bool doAnything;
+    private bool snapshotPosePlaying;
 
     public GameObject PivotSort
     {
@@ -71,7 +71,7 @@ public class CharacterSpriteController : MonoBehaviour
         // sorting order would drift by one every frame.
         if (agent.position.z <= _juicerTransform.position.z && !_sortedUP)
         {
-            ChangeSortingLayer(1);
+            ChangeSortingOrder(1);
             _sortedUP = true;
             _sortedDown = false;
         }
@@ -79,7 +79,7 @@ public class CharacterSpriteController : MonoBehaviour
         // down and ends where it started.
         if(agent.position.z >= _juicerTransform.position.z && !_sortedDown)
         {
-            ChangeSortingLayer(-1);
+            ChangeSortingOrder(-1);
             _sortedUP = false;
             _sortedDown = true;
         }
@@ -93,7 +93,7 @@ public class CharacterSpriteController : MonoBehaviour
         lastPos = transform.position;
     }
 
-    private void ChangeSortingLayer(int value)
+    private void ChangeSortingOrder(int value)
     {
         _sprite.sortingOrder += value;
     }
@@ -103,7 +103,7 @@ public class CharacterSpriteController : MonoBehaviour
     /// </summary>
     public void Animate(Vector3 dir)
     {
-        if (!doAnything)
+        if (!snapshotPosePlaying)
         {
             // When x is zero, such as moving straight along z or standing still, the sprite keeps
             // its facing.
@@ -126,7 +126,7 @@ public class CharacterSpriteController : MonoBehaviour
             if (dir.x > 0.9f || dir.x < -0.9f)
             {
                 dir.z = 0;
-                dir.x = dir.x > 0 ? dir.x = 1 : dir.x = -1;
+                dir.x = dir.x > 0 ? 1 : -1;
             }
 
             // This runs after the x snap, so a z component that is still above 0.9 wins. In
@@ -134,7 +134,7 @@ public class CharacterSpriteController : MonoBehaviour
             if (dir.z > 0.9f || dir.z < -0.9f)
             {
                 dir.x = 0;
-                dir.z = dir.z > 0 ? dir.z = 1 : dir.z = -1;
+                dir.z = dir.z > 0 ? 1 : -1;
             }
             anim.SetFloat("SpeedX", dir.x);
             anim.SetFloat("SpeedY", dir.z);
@@ -153,14 +153,14 @@ public class CharacterSpriteController : MonoBehaviour
     public void PlayAnimateSnapshot()
     {
         anim.SetBool("Run", false);
-        doAnything = true;
+        snapshotPosePlaying = true;
         transform.localScale = rightScale;
         anim.SetTrigger("Snapshot");
     }
 
     public void ExitSnapshotAnimate()
     {
-        doAnything = false;
+        snapshotPosePlaying = false;
         anim.SetTrigger("ExitSnapshot");
     }
 
