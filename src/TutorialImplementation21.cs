@@ -19,9 +19,9 @@ public class TutorialImplementation21 : TutorialImplementation
     int countOrdersAppear;
     int countOrdersComplete;
 
-    InteractiveObject cacheSushi;
-    InteractiveObject cacheSushiWrapped;
-    InteractiveObject cacheTwoFood;
+    InteractiveObject cacheJuiceTable;
+    InteractiveObject cacheIcedJuiceTable;
+    InteractiveObject cacheDessertTable;
     string orderName;
 
     public override void Launch()
@@ -65,9 +65,9 @@ public class TutorialImplementation21 : TutorialImplementation
         // juice, the third the dessert.
         if (countAppearClients == 1)
         {
-            cacheSushi = (InteractiveObject)notification.data;
+            cacheJuiceTable = (InteractiveObject)notification.data;
 
-            cacheSushi.CanClick = true;
+            cacheJuiceTable.CanClick = true;
 
             StartObserve("OnOrderAppear");
             StartObserve("OnOrderCompletedClientReturn");
@@ -75,15 +75,15 @@ public class TutorialImplementation21 : TutorialImplementation
 
         if (countAppearClients == 2)
         {
-            cacheSushiWrapped = (InteractiveObject)notification.data;
+            cacheIcedJuiceTable = (InteractiveObject)notification.data;
 
-            cacheSushiWrapped.CanClick = true;
+            cacheIcedJuiceTable.CanClick = true;
         }
         if (countAppearClients == 3)
         {
-            cacheTwoFood = (InteractiveObject)notification.data;
+            cacheDessertTable = (InteractiveObject)notification.data;
 
-            cacheTwoFood.CanClick = true;
+            cacheDessertTable.CanClick = true;
         }
     }
 
@@ -182,7 +182,7 @@ public class TutorialImplementation21 : TutorialImplementation
         if (((Ingredient)notification.data).Name.Equals("004_Juice01") && orderName == "004_Juice01")
         {
             TurnOffJuicerTrays();
-            SendEventRotateArrow(cacheSushi.NameObject, 150, SidesTutorialArrow.Right);
+            SendEventRotateArrow(cacheJuiceTable.NameObject, 150, SidesTutorialArrow.Right);
             LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_basketball_hint1_desktop"), true, null, null, null,
             LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0, 0), SidesTutorialArrow.Right), false, false, 1f);
         }
@@ -206,7 +206,7 @@ public class TutorialImplementation21 : TutorialImplementation
         // The iced juice in hand makes the second client clickable so it can be served.
         if (((Ingredient)notification.data).Name.Equals("007_juice01_ice"))
         {
-            cacheSushiWrapped.CanClick = true;
+            cacheIcedJuiceTable.CanClick = true;
         }
     }
 
@@ -223,10 +223,10 @@ public class TutorialImplementation21 : TutorialImplementation
         // may target different objects.
         NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "BarTray01");
 
-        SendEventRotateArrow(cacheTwoFood.NameObject, 150, SidesTutorialArrow.Right);
+        SendEventRotateArrow(cacheDessertTable.NameObject, 150, SidesTutorialArrow.Right);
         LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level21_hint13"), true, null, null, null,
             LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(0, 0, LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().z), SidesTutorialArrow.Bot), false, false, 1f);
-        cacheTwoFood.CanClick = true;
+        cacheDessertTable.CanClick = true;
     }
 
     /// <summary>
@@ -251,7 +251,7 @@ public class TutorialImplementation21 : TutorialImplementation
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray02");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray03");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray04");
-            cacheSushi.CanClick = true;
+            cacheJuiceTable.CanClick = true;
             SendEventRotateArrow("JuicerTray03", 200, SidesTutorialArrow.Top);
             LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_basketball_hint1_phone"), true, null, null, null,
             LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(0, 0, LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().z + 50), SidesTutorialArrow.Bot), false, false, 1f);
@@ -266,7 +266,7 @@ public class TutorialImplementation21 : TutorialImplementation
         // The freezer is turned on again, then the arrow moves to the second client to serve the
         // iced juice.
         NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "Freezer");
-        LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheSushiWrapped.gameObject, SidesTutorialArrow.Right, 250);
+        LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheIcedJuiceTable.gameObject, SidesTutorialArrow.Right, 250);
         LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level42_hint13"), true, null, null, null,
             LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0, 0), SidesTutorialArrow.Right), false, false, 1f);
 

@@ -15,9 +15,9 @@ public class TutorialImplementation41 : TutorialImplementation
     int countOrdersAppear;
     int countOrdersComplete;
 
-    InteractiveObject cacheSushi;
-    InteractiveObject cacheSushiWrapped;
-    InteractiveObject cacheTwoFood;
+    InteractiveObject cacheJuiceTable;
+    InteractiveObject cacheIcedJuiceTable;
+    InteractiveObject cacheDessertTable;
     string orderName;
 
     public override void Launch()
@@ -58,9 +58,9 @@ public class TutorialImplementation41 : TutorialImplementation
         // Clients are cached by arrival: first serves juice, second iced juice, third dessert.
         if (countAppearClients == 1)
         {
-            cacheSushi = (InteractiveObject)notification.data;
+            cacheJuiceTable = (InteractiveObject)notification.data;
 
-            cacheSushi.CanClick = true;
+            cacheJuiceTable.CanClick = true;
 
             StartObserve("OnOrderAppear");
             StartObserve("OnOrderCompletedClientReturn");
@@ -68,15 +68,15 @@ public class TutorialImplementation41 : TutorialImplementation
 
         if (countAppearClients == 2)
         {
-            cacheSushiWrapped = (InteractiveObject)notification.data;
+            cacheIcedJuiceTable = (InteractiveObject)notification.data;
 
-            cacheSushiWrapped.CanClick = true;
+            cacheIcedJuiceTable.CanClick = true;
         }
         if (countAppearClients == 3)
         {
-            cacheTwoFood = (InteractiveObject)notification.data;
+            cacheDessertTable = (InteractiveObject)notification.data;
 
-            cacheTwoFood.CanClick = true;
+            cacheDessertTable.CanClick = true;
         }
     }
 
@@ -170,7 +170,7 @@ public class TutorialImplementation41 : TutorialImplementation
         if (((Ingredient)notification.data).Name.Equals("004_Juice01") && orderName == "004_Juice01")
         {
             TurnOffJuicerTrays();
-            SendEventRotateArrow(cacheSushi.NameObject, 150, SidesTutorialArrow.Right);
+            SendEventRotateArrow(cacheJuiceTable.NameObject, 150, SidesTutorialArrow.Right);
             LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level43_hint5"), true, null, null, null,
             LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0, 0), SidesTutorialArrow.Right), false, false, 1f);
         }
@@ -192,7 +192,7 @@ public class TutorialImplementation41 : TutorialImplementation
 
         if (((Ingredient)notification.data).Name.Equals("007_juice01_ice"))
         {
-            cacheSushiWrapped.CanClick = true;
+            cacheIcedJuiceTable.CanClick = true;
         }
     }
 
@@ -210,10 +210,10 @@ public class TutorialImplementation41 : TutorialImplementation
         // This tray name differs from the BarTray1 enabled in the dessert step.
         NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "BarTray01");
 
-        SendEventRotateArrow(cacheTwoFood.NameObject, 150, SidesTutorialArrow.Right);
+        SendEventRotateArrow(cacheDessertTable.NameObject, 150, SidesTutorialArrow.Right);
         LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level21_hint13"), true, null, null, null,
             LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(0, 0, LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().z), SidesTutorialArrow.Bot), false, false, 1f);
-        cacheTwoFood.CanClick = true;
+        cacheDessertTable.CanClick = true;
     }
 
     void TurnOffJuicerTrays()
@@ -233,7 +233,7 @@ public class TutorialImplementation41 : TutorialImplementation
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray02");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray03");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray04");
-            cacheSushi.CanClick = true;
+            cacheJuiceTable.CanClick = true;
             SendEventRotateArrow("JuicerTray03", 200, SidesTutorialArrow.Top);
             // The extra 50 lifts the panel above the arrow on the tray.
             LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level43_hint4"), true, null, null, null,
@@ -246,7 +246,7 @@ public class TutorialImplementation41 : TutorialImplementation
     void FreezerEndWork(Notification notification)
     {
         NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "Freezer");
-        LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheSushiWrapped.gameObject, SidesTutorialArrow.Right, 250);
+        LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheIcedJuiceTable.gameObject, SidesTutorialArrow.Right, 250);
         LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level43_hint11"), true, null, null, null,
             LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0, 0), SidesTutorialArrow.Right), false, false, 1f);
 

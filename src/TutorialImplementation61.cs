@@ -16,9 +16,9 @@ public class TutorialImplementation61 : TutorialImplementation {
 	/// Reaches 3 only through OnOrderCompletedClientReturn, and that value ends the tutorial.
 	/// </summary>
 	int countOrdersComplete=0;
-	InteractiveObject cacheSushi;
-	InteractiveObject cacheSushiWrapped;
-	InteractiveObject cacheTwoFood;
+	InteractiveObject cacheJuiceTable;
+	InteractiveObject cacheIcedJuiceTable;
+	InteractiveObject cacheDessertTable;
 	/// <summary>
 	/// Ingredient name of the most recent order; AddToInventory branches on it, so the step shown
 	/// always follows the latest order, not the client who placed it.
@@ -56,19 +56,19 @@ public class TutorialImplementation61 : TutorialImplementation {
 		if (countAppearClients == 1) {
 			// The cast assumes the notification data is an InteractiveObject; other data throws
 			// here.
-			cacheSushi = (InteractiveObject)notification.data;
-			cacheSushi.CanClick = true;
+			cacheJuiceTable = (InteractiveObject)notification.data;
+			cacheJuiceTable.CanClick = true;
 			// OnOrderAppear is already observed from Launch, so this subscribes it a second time.
 			StartObserve("OnOrderAppear");
 			StartObserve("OnOrderCompletedClientReturn");
 		}
 		if (countAppearClients == 2) {
-			cacheSushiWrapped = (InteractiveObject)notification.data;
-			cacheSushiWrapped.CanClick = true;
+			cacheIcedJuiceTable = (InteractiveObject)notification.data;
+			cacheIcedJuiceTable.CanClick = true;
 		}
 		if (countAppearClients == 3) {
-			cacheTwoFood = (InteractiveObject)notification.data;
-			cacheTwoFood.CanClick = true;
+			cacheDessertTable = (InteractiveObject)notification.data;
+			cacheDessertTable.CanClick = true;
 		}
 	}
 
@@ -146,7 +146,7 @@ public class TutorialImplementation61 : TutorialImplementation {
 		// keep attention on that client.
 		if (((Ingredient)notification.data).Name.Equals("004_Juice01") && orderName == "004_Juice01") {
 			TurnOffJuicerTrays();
-			SendEventRotateArrow (cacheSushi.NameObject, 150.0f, SidesTutorialArrow.Right);
+			SendEventRotateArrow (cacheJuiceTable.NameObject, 150.0f, SidesTutorialArrow.Right);
 			LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_collectorlevel7_hint11"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0.0f, 0.0f), SidesTutorialArrow.Right), false, false);
 		}
 		// Iced juice first goes into the freezer; JuiceReady is unsubscribed so it cannot reopen
@@ -163,7 +163,7 @@ public class TutorialImplementation61 : TutorialImplementation {
 		}
 		// Frozen juice makes the second client clickable again for serving.
 		if (((Ingredient)notification.data).Name.Equals("007_juice01_ice")){
-			cacheSushiWrapped.CanClick = true;
+			cacheIcedJuiceTable.CanClick = true;
 		}
 	}
 
@@ -176,10 +176,10 @@ public class TutorialImplementation61 : TutorialImplementation {
 		// Turns on "BarTray01", while the dessert step turned on "BarTray1"; these are separate
 		// object names.
 		NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "BarTray01");
-		SendEventRotateArrow (cacheTwoFood.NameObject, 150.0f, SidesTutorialArrow.Right);
+		SendEventRotateArrow (cacheDessertTable.NameObject, 150.0f, SidesTutorialArrow.Right);
 		LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_collectorlevel1_hint17"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(0.0f, 0.0f, LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().z), SidesTutorialArrow.Bot), false, false);
 		// The third client becomes clickable only when the dessert is finished.
-		cacheTwoFood.CanClick = true;
+		cacheDessertTable.CanClick = true;
 	}
 
 	void TurnOffJuicerTrays() {
@@ -199,7 +199,7 @@ public class TutorialImplementation61 : TutorialImplementation {
 			NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray02");
 			NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray03");
 			NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray04");
-			cacheSushi.CanClick = true;
+			cacheJuiceTable.CanClick = true;
 			SendEventRotateArrow ("JuicerTray03", 200.0f, SidesTutorialArrow.Top);
 			// The extra 50 on z moves the hint further from the trays, e.g. a hint 200 tall is
 			// placed at 250.
@@ -211,7 +211,7 @@ public class TutorialImplementation61 : TutorialImplementation {
 	void FreezerEndWork(Notification notification) {
 		// Turns the freezer back on after its run so the frozen juice can be taken from it.
 		NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "Freezer");
-		LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheSushiWrapped.gameObject, SidesTutorialArrow.Right, 250.0f);
+		LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheIcedJuiceTable.gameObject, SidesTutorialArrow.Right, 250.0f);
 		LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_collectorlevel1_hint17"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0.0f, 0.0f), SidesTutorialArrow.Right), false, false);
 		StartObserve("OnOrderCompleted");
 	}

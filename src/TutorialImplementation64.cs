@@ -12,9 +12,9 @@ public class TutorialImplementation64 : TutorialImplementation {
 	/// Reaches 3 only through OnOrderCompletedClientReturn, and that value ends the tutorial.
 	/// </summary>
 	int countOrdersComplete=0;
-	InteractiveObject cacheSushi;
-	InteractiveObject cacheSushiWrapped;
-	InteractiveObject cacheTwoFood;
+	InteractiveObject cacheJuiceTable;
+	InteractiveObject cacheIcedJuiceTable;
+	InteractiveObject cacheDessertTable;
 	/// <summary>
 	/// Latest order's ingredient name; the AddToInventory branches compare against it, so a new
 	/// order changes the expected step.
@@ -48,19 +48,19 @@ public class TutorialImplementation64 : TutorialImplementation {
 		if (countAppearClients == 1) {
 			// The cast assumes InteractiveObject data; the next two clients are stored the same
 			// way.
-			cacheSushi = (InteractiveObject)notification.data;
-			cacheSushi.CanClick = true;
+			cacheJuiceTable = (InteractiveObject)notification.data;
+			cacheJuiceTable.CanClick = true;
 			// Repeats the subscription already made in Launch.
 			StartObserve("OnOrderAppear");
 			StartObserve("OnOrderCompletedClientReturn");
 		}
 		if (countAppearClients == 2) {
-			cacheSushiWrapped = (InteractiveObject)notification.data;
-			cacheSushiWrapped.CanClick = true;
+			cacheIcedJuiceTable = (InteractiveObject)notification.data;
+			cacheIcedJuiceTable.CanClick = true;
 		}
 		if (countAppearClients == 3) {
-			cacheTwoFood = (InteractiveObject)notification.data;
-			cacheTwoFood.CanClick = true;
+			cacheDessertTable = (InteractiveObject)notification.data;
+			cacheDessertTable.CanClick = true;
 		}
 	}
 
@@ -136,7 +136,7 @@ public class TutorialImplementation64 : TutorialImplementation {
 		// first client.
 		if (((Ingredient)notification.data).Name.Equals("004_Juice01") && orderName == "004_Juice01") {
 			TurnOffJuicerTrays();
-			SendEventRotateArrow (cacheSushi.NameObject, 150.0f, SidesTutorialArrow.Right);
+			SendEventRotateArrow (cacheJuiceTable.NameObject, 150.0f, SidesTutorialArrow.Right);
 			LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level43_hint5"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0.0f, 0.0f), SidesTutorialArrow.Right), false, false);
 		}
 		// Iced juice has to pass through the freezer; stopping JuiceReady keeps the trays from
@@ -151,7 +151,7 @@ public class TutorialImplementation64 : TutorialImplementation {
 		}
 		// Frozen juice re-enables clicks on the second client so it can be served.
 		if (((Ingredient)notification.data).Name.Equals("007_juice01_ice")){
-			cacheSushiWrapped.CanClick = true;
+			cacheIcedJuiceTable.CanClick = true;
 		}
 	}
 
@@ -164,11 +164,11 @@ public class TutorialImplementation64 : TutorialImplementation {
 		// Uses the object name "BarTray01", which differs from "BarTray1" turned on in the dessert
 		// step.
 		NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "BarTray01");
-		SendEventRotateArrow (cacheTwoFood.NameObject, 150.0f, SidesTutorialArrow.Right);
+		SendEventRotateArrow (cacheDessertTable.NameObject, 150.0f, SidesTutorialArrow.Right);
 		LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level21_hint13"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(0.0f, 0.0f, LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().z), SidesTutorialArrow.Top), false, false);
 		// The third client, switched off with everything when its hint closed, becomes clickable
 		// again once the dessert is complete.
-		cacheTwoFood.CanClick = true;
+		cacheDessertTable.CanClick = true;
 	}
 
 	void TurnOffJuicerTrays() {
@@ -187,7 +187,7 @@ public class TutorialImplementation64 : TutorialImplementation {
 			NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray02");
 			NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray03");
 			NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray04");
-			cacheSushi.CanClick = true;
+			cacheJuiceTable.CanClick = true;
 			SendEventRotateArrow ("JuicerTray03", 200.0f, SidesTutorialArrow.Top);
 			// The 50 added to the hint height moves the hint further from the trays, e.g. 200
 			// becomes 250.
@@ -199,7 +199,7 @@ public class TutorialImplementation64 : TutorialImplementation {
 	void FreezerEndWork(Notification notification) {
 		// Turns the freezer back on when it finishes so the player can collect the iced juice.
 		NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "Freezer");
-		LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheSushiWrapped.gameObject, SidesTutorialArrow.Right, 250.0f);
+		LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheIcedJuiceTable.gameObject, SidesTutorialArrow.Right, 250.0f);
 		LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level43_hint11"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0.0f, 0.0f), SidesTutorialArrow.Right), false, false);
 		StartObserve("OnOrderCompleted");
 	}

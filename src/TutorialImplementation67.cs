@@ -20,9 +20,9 @@ public class TutorialImplementation67 : TutorialImplementation
     /// Clients cached on arrival in order: first, second and third. Later handlers dereference
     /// them, so they must have arrived before those handlers run.
     /// </summary>
-    InteractiveObject cacheSushi = null;
-    InteractiveObject cacheSushiWrapped = null;
-    InteractiveObject cacheTwoFood = null;
+    InteractiveObject cacheJuiceTable = null;
+    InteractiveObject cacheIcedJuiceTable = null;
+    InteractiveObject cacheDessertTable = null;
     /// <summary>
     /// Ingredient name of the most recent order; AddToInventory branches on it, so a newer order
     /// overwrites the route for an older one.
@@ -59,22 +59,22 @@ public class TutorialImplementation67 : TutorialImplementation
         if (countAppearClients == 1)
         {
             // The cast assumes the notification payload is the client InteractiveObject.
-            cacheSushi = (InteractiveObject)notification.data;
-            cacheSushi.CanClick = true;
+            cacheJuiceTable = (InteractiveObject)notification.data;
+            cacheJuiceTable.CanClick = true;
             StartObserve("OnOrderAppear");
 			StartObserve("OnOrderCompletedClientReturn");
 		}
 
         if (countAppearClients == 2)
         {
-            cacheSushiWrapped = (InteractiveObject)notification.data;
-            cacheSushiWrapped.CanClick = true;
+            cacheIcedJuiceTable = (InteractiveObject)notification.data;
+            cacheIcedJuiceTable.CanClick = true;
         }
 
         if (countAppearClients == 3)
         {
-            cacheTwoFood = (InteractiveObject)notification.data;
-            cacheTwoFood.CanClick = true;
+            cacheDessertTable = (InteractiveObject)notification.data;
+            cacheDessertTable.CanClick = true;
         }
     }
 
@@ -162,12 +162,12 @@ public class TutorialImplementation67 : TutorialImplementation
             StartObserve("OnBarOrderComplete");
         }
 
-        // Plain juice goes straight to the first client, so this needs cacheSushi set by the first
-        // arrival.
+        // Plain juice goes straight to the first client, so this needs cacheJuiceTable set by the
+        // first arrival.
         if (((Ingredient)notification.data).Name.Equals("004_Juice01") && orderName == "004_Juice01")
         {
             TurnOffJuicerTrays();
-            SendEventRotateArrow(cacheSushi.NameObject, 150, SidesTutorialArrow.Right);
+            SendEventRotateArrow(cacheJuiceTable.NameObject, 150, SidesTutorialArrow.Right);
             LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level43_hint5"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0, 0), SidesTutorialArrow.Right), false, false, 1);
         }
 
@@ -187,7 +187,7 @@ public class TutorialImplementation67 : TutorialImplementation
         // Iced juice in hand makes the second client clickable to receive it.
         if(((Ingredient)notification.data).Name.Equals("007_juice01_ice"))
         {
-            cacheSushiWrapped.CanClick = true;
+            cacheIcedJuiceTable.CanClick = true;
         }
     }
 
@@ -200,10 +200,10 @@ public class TutorialImplementation67 : TutorialImplementation
     {
     // Turns on BarTray01, while AddToInventory turned on BarTray1; both names are kept as written.
     NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "BarTray01");
-        SendEventRotateArrow(cacheTwoFood.NameObject, 150, SidesTutorialArrow.Right);
+        SendEventRotateArrow(cacheDessertTable.NameObject, 150, SidesTutorialArrow.Right);
         LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level21_hint13"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(0, 0, LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().z), SidesTutorialArrow.Bot), false, false, 1);
     // Needs the third client cached before the dessert is finished.
-    cacheTwoFood.CanClick = true;
+    cacheDessertTable.CanClick = true;
     }
 
     private void TurnOffJuicerTrays()
@@ -223,7 +223,7 @@ public class TutorialImplementation67 : TutorialImplementation
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray02");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray03");
             NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "JuicerTray04");
-            cacheSushi.CanClick = true;
+            cacheJuiceTable.CanClick = true;
             SendEventRotateArrow("JuicerTray03", 200, SidesTutorialArrow.Top);
             // Panel offset by 50 past its height so it clears the trays the arrow points at.
             LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_collectorlevel7_hint4"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(0, 0, LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().z+50), SidesTutorialArrow.Bot), false, false, 1);
@@ -237,7 +237,7 @@ public class TutorialImplementation67 : TutorialImplementation
     {
         // Freezer is switched on again after finishing so its output can be picked up.
         NotificationCenter.DefaultCenter().PostNotification(this, "TurnOnObject", "Freezer");
-        LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheSushiWrapped.gameObject,SidesTutorialArrow.Right, 250);
+        LocalSingletonBehaviour<TutorialManager>.I.SetArrow(cacheIcedJuiceTable.gameObject,SidesTutorialArrow.Right, 250);
         LocalSingletonBehaviour<UIManagerGame>.I.ShowPanelHint(LocalizationManager.Instance.GetText("tutorial_hnt_level43_hint11"), true, null, null, null, LocalSingletonBehaviour<TutorialManager>.I.GetPositionPanelHint(new Vector3(LocalSingletonBehaviour<UIManagerGame>.I.GetSizePanelHint().x, 0, 0), SidesTutorialArrow.Right), false, false, 1);
         StartObserve("OnOrderCompleted");
     }
