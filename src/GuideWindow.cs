@@ -23,43 +23,43 @@ public class GuideWindow : MonoBehaviour
     /// empty, so no bare heading shows. Tips always show, and with no tips only their heading
     /// appears.
     /// </summary>
-    public void OpenGuideWindow(Level currentlevel, GuideLevelData _guidelevelData)
+    public void OpenGuideWindow(Level currentLevel, GuideLevelData guideLevelData)
     {
-        _headereader.text = String.Format(LocalizationManager.Instance.GetText("gui_txt7"), currentlevel.Number);
-        _clientCount.text = GetClientCount(currentlevel).ToString();
-        _moneyGoal.text = currentlevel.Goal.ToString();
-        _moneyExpert.text = currentlevel.Expert.ToString();
-        _tips.text = GetTipsString(_guidelevelData);
+        _headereader.text = String.Format(LocalizationManager.Instance.GetText("gui_txt7"), currentLevel.Number);
+        _clientCount.text = GetClientCount(currentLevel).ToString();
+        _moneyGoal.text = currentLevel.Goal.ToString();
+        _moneyExpert.text = currentLevel.Expert.ToString();
+        _tips.text = GetTipsString(guideLevelData);
 
-        if (_guidelevelData.UpgradeObjects.Count.Equals(0))
+        if (guideLevelData.UpgradeObjects.Count.Equals(0))
             _hintUpgrade.gameObject.SetActive(false);
         else
         {
             _hintUpgrade.gameObject.SetActive(true);
-            _hintUpgrade.text = GetHintString(_guidelevelData);
+            _hintUpgrade.text = GetHintString(guideLevelData);
         }
 
-        if (currentlevel.BonusTasks.Count.Equals(0))
+        if (currentLevel.BonusTasks.Count.Equals(0))
             _bonusTasks.gameObject.SetActive(false);
         else
         {
-            _bonusTasks.text = GetBonusTasksString(currentlevel);
+            _bonusTasks.text = GetBonusTasksString(currentLevel);
             _bonusTasks.gameObject.SetActive(true);
         }
 
-        if (_guidelevelData.NewObjects.Count.Equals(0))
+        if (guideLevelData.NewObjects.Count.Equals(0))
             _newObjects.gameObject.SetActive(false);
         else
         {
-            _newObjects.text = GetNewObjectsString(_guidelevelData);
+            _newObjects.text = GetNewObjectsString(guideLevelData);
             _newObjects.gameObject.SetActive(true);
         }
 
-        if (_guidelevelData.Sprite == null)
+        if (guideLevelData.Sprite == null)
             _image.gameObject.SetActive(false);
         else
         {
-            _image.sprite = _guidelevelData.Sprite;
+            _image.sprite = guideLevelData.Sprite;
             _image.gameObject.SetActive(true);
         }
     }
@@ -94,13 +94,13 @@ public class GuideWindow : MonoBehaviour
     private string GetHintString(GuideLevelData guideLevelData)
     {
         string result = LocalizationManager.Instance.GetText("guide_txt_upgrade");
-        int temp = 0;
+        int index = 0;
 
         foreach (var item in guideLevelData.UpgradeObjects)
         {
-            // temp only marks the first item, so no separator comes before it.
-            result = temp == 0 ? result + LocalizationManager.Instance.GetText($"guide_txt_upgrade_{item}") : result + ", " + LocalizationManager.Instance.GetText($"guide_txt_upgrade_{item}");
-            temp++;
+            // index only marks the first item, so no separator comes before it.
+            result = index == 0 ? result + LocalizationManager.Instance.GetText($"guide_txt_upgrade_{item}") : result + ", " + LocalizationManager.Instance.GetText($"guide_txt_upgrade_{item}");
+            index++;
         }
 
         return result;
@@ -113,15 +113,15 @@ public class GuideWindow : MonoBehaviour
     private string GetBonusTasksString(Level currentLevel)
     {
         string result = LocalizationManager.Instance.GetText("guide_txt_bonusTasks");
-        int temp = 0;
+        int index = 0;
 
         foreach (var item in currentLevel.BonusTasks)
         {
-            result = temp == 0 ?
+            result = index == 0 ?
                 result + String.Format(LocalizationManager.Instance.GetText(GetBonusTask(item.Key)), item.Value) :
                 result + "\n" + String.Format(LocalizationManager.Instance.GetText(GetBonusTask(item.Key)), item.Value);
 
-            temp++;
+            index++;
         }
 
         return result;
@@ -130,12 +130,12 @@ public class GuideWindow : MonoBehaviour
     private string GetNewObjectsString(GuideLevelData guideLevelData)
     {
         string result = LocalizationManager.Instance.GetText("guide_txt_new");
-        int temp = 0;
+        int index = 0;
 
         foreach (var item in guideLevelData.NewObjects)
         {
-            result = temp == 0 ? result + LocalizationManager.Instance.GetText($"guide_txt_{item}") : result + ", " + LocalizationManager.Instance.GetText($"guide_txt_{item}");
-            temp++;
+            result = index == 0 ? result + LocalizationManager.Instance.GetText($"guide_txt_{item}") : result + ", " + LocalizationManager.Instance.GetText($"guide_txt_{item}");
+            index++;
         }
 
         return result;
