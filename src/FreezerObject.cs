@@ -28,8 +28,6 @@ public class FreezerObject : CookingObject, INotificationCallback
 
     public GameObject pointProgressBar;
 
-	private Ingredient tempIngredient;
-
 	private Ingredient currentIngredient;
 
 	private bool isWorking = false;
@@ -271,11 +269,10 @@ public class FreezerObject : CookingObject, INotificationCallback
 		isWorking = false;
 	}
 
-	public void SetProgressBar(SpriteProgressBarController s, Vector3 offset)
+	public void SetProgressBar(SpriteProgressBarController bar, Vector3 offset)
 	{
-		progressBar = s;
-		Vector3 position = base.transform.position;
-		progressBar.GetComponent<RectTransform>().position = position;
+		progressBar = bar;
+		progressBar.GetComponent<RectTransform>().position = base.transform.position;
 		Vector3 localPosition = progressBar.GetComponent<RectTransform>().localPosition;
 		progressBar.GetComponent<RectTransform>().localPosition = new Vector3(localPosition.x + offset.x, localPosition.y + offset.y, 1f);
 		progressBar.gameObject.SetActive(false);
@@ -302,10 +299,9 @@ public class FreezerObject : CookingObject, INotificationCallback
 	{
 		if (LocalSingletonBehaviour<InventoryManager>.I.Contains(requiredValues))
 		{
-			tempIngredient = currentIngredient;
 			required = LocalSingletonBehaviour<InventoryManager>.I.GetItem(requiredValues);
 			NotificationCenter.DefaultCenter().PostNotification(this, "RemoveFromInventory", required);
-			NotificationCenter.DefaultCenter().PostNotification(this, "AddToInventory", tempIngredient);
+			NotificationCenter.DefaultCenter().PostNotification(this, "AddToInventory", currentIngredient);
 			StartCoroutine(Working());
 		}
 	}
