@@ -79,8 +79,7 @@ public class SirenUpgradesManager : LocalSingletonBehaviour<SirenUpgradesManager
         // new.
         if (currentLevel.Number - 1 > 0)
         {
-            Level auxLevel = GlobalSingletonBehaviour<LevelsData>.I.GetLevel(currentLevel.Number - 1);
-            previousUpgrades = auxLevel.ObjectsUpgrades;
+            previousUpgrades = GlobalSingletonBehaviour<LevelsData>.I.GetLevel(currentLevel.Number - 1).ObjectsUpgrades;
         }
 
         // World starts reset the baseline, so upgrades carried over from the end of the previous
