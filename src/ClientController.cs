@@ -223,18 +223,18 @@ public abstract class ClientController : RootObject
         moodMeter.Show(show);
     }
 
-    protected void PlayPlayRandomSfxOrderComplete()
+    protected void PlayRandomSfxOrderComplete()
     {
         // Picks clip suffixes 01 to 05, because the upper bound of the int overload of
         // Random.Range is exclusive.
         SingletonGlobal<AudioManager>.Instance.PlaySound(LocalSingletonBehaviour<ResourcesManager>.I.GetSfx("waiter_bring" + $"{Random.Range(1, 6):00}"), AudioManager.TypesAudioSource.Sfx);
     }
-    protected void PlayPlayRandomSfxMenuGived()
+    protected void PlayRandomSfxMenuGived()
     {
         SingletonGlobal<AudioManager>.Instance.PlaySound(LocalSingletonBehaviour<ResourcesManager>.I.GetSfx("waiter_menu_give" + $"{Random.Range(1, 6):00}"), AudioManager.TypesAudioSource.Sfx);
     }
 
-    protected void PlayPlayRandomSfxMoneyTaked()
+    protected void PlayRandomSfxMoneyTaked()
     {
         SingletonGlobal<AudioManager>.Instance.PlaySound(LocalSingletonBehaviour<ResourcesManager>.I.GetSfx("waiter_money_take" + $"{Random.Range(1, 6):00}"), AudioManager.TypesAudioSource.Sfx);
     }

@@ -36,7 +36,7 @@ public class CustomerController : ClientController
         if (!IsOrdering && (CurrentState == State.None || CurrentState == State.WaitForMenu))
         {
             b_GiveMenu();
-            PlayPlayRandomSfxMenuGived();
+            PlayRandomSfxMenuGived();
         }
         else if (CurrentState == State.WaitForOrder && CurrentClient.Orders.Count > 0)
         {
@@ -62,7 +62,7 @@ public class CustomerController : ClientController
         else if (CurrentState == State.WaitForCheck)
         {
             b_TakePayment();
-            PlayPlayRandomSfxMoneyTaked();
+            PlayRandomSfxMoneyTaked();
         }
     }
 
@@ -82,7 +82,7 @@ public class CustomerController : ClientController
     private void CompleteOrders()
     {
         b_CompleteOrders();
-        PlayPlayRandomSfxOrderComplete();
+        PlayRandomSfxOrderComplete();
         NotificationCenter.DefaultCenter().PostNotification(this, "OnOrderCompleted", clientTable);
         NotificationCenter.DefaultCenter().PostNotification(this, "OnOrderCompletedClientReturn");
     }
