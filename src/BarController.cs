@@ -326,7 +326,6 @@ public class BarController : ObjectController, IUpgradeObject
 	/// </summary>
 	private IEnumerator WaitingPlace()
 	{
-		int	countBarTraies = barTraies.Count;
 		bool freePlaceExist = false;
 		while (!freePlaceExist)
         {
